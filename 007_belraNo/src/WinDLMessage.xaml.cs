@@ -1,0 +1,77 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Input;
+
+namespace belraNo
+{
+    /// <summary>
+    /// WinDLMessage.xaml 的交互逻辑
+    /// </summary>
+    public partial class winDLMessage : Window
+    {
+        /// <summary>
+        /// Only ever set to true, and only by the Confirm button, so it stays false after Cancel or
+        /// a Y/N key.
+        /// </summary>
+        public bool BIsDeleteFile = false;
+
+
+        public winDLMessage()
+        {
+            InitializeComponent();
+
+            txtTitle.Text = "提示";
+        }
+
+        private void btnConfirm_Click(object sender, RoutedEventArgs e)
+        {
+            IsDeleteFile();
+
+            Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Ok;
+
+            // Setting DialogResult closes the window, and this is the only path where ShowDialog
+            // returns true.
+            this.DialogResult = true;
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Cancel;
+
+            this.DialogResult = false;
+        }
+        private void move__MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            //移动点击事件方法
+            IntPtr windowHwnd = new WindowInteropHelper(this).Handle;//得到兼容句柄，用于下面获得得导入的dll方法中
+            Class_WinAPI.Move(windowHwnd);
+        }
+        private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            // Y and N close without setting DialogResult, so ShowDialog returns false for both;
+            // only the shared result tells them apart.
+            switch (e.Key)
+            {
+                case Key.Y:
+                    {
+                        Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Ok;
+                        this.Close();
+                    }
+                    break;
+                case Key.N:
+                    {
+                        Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Cancel;
+                        this.Close();
+                    }
+                    break;
+            }
+        }
+
+        private void IsDeleteFile()
+        {
+            if (DeleteFile.IsChecked == true)
+                BIsDeleteFile = true;
+        }
+    }
+}
