@@ -203,11 +203,11 @@ namespace alriZo.Servers
             byte[] dataByte = new byte[0];
             try
             {
-                // proIDs is passed through as the proxy's out argument, so on return it holds what
-                // the service sent, whatever the caller put in. If the call throws before
-                // assigning, the caller's array stays unchanged.
+                // proIDs is passed to the proxy by ref: the service receives the caller's ids and, on
+                // return, the array holds the ids whose edition differs. If the call throws, the
+                // caller's array stays unchanged.
                 result = (Class_ServiceEnum.WebState)Class_alriZoService.alriZoService.Product_GetNewEdition(
-                    userID, passWord, out proIDs, varObProEdition);
+                    userID, passWord, ref proIDs, varObProEdition);
             }
             catch { result = Class_ServiceEnum.WebState.WSFailed; }
             return result;
