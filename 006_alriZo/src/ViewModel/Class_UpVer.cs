@@ -30,13 +30,13 @@ namespace alriZo.ViewModel
         /// <summary>
         /// 升级文件存放的地址
         /// </summary>
-        static string strupdatepath = Path.Combine(BaseInfo.Settings.Current.DataFolder, "update.xml");
-        static string strtemppath = Path.Combine(BaseInfo.Settings.Current.DataFolder, "temp");
+        static string strupdatepath = Path.Combine(alriZo.Common.BaseInfo.Settings.Current.DataFolder, "update.xml");
+        static string strtemppath = Path.Combine(alriZo.Common.BaseInfo.Settings.Current.DataFolder, "temp");
 
         /// <summary>
         /// 读取服务器的地址
         /// </summary>
-        static string serverpath = Path.Combine("http://203.0.113.10/", "staticback/resource/alriZo/update.xml");
+        static string serverpath = System.Configuration.ConfigurationManager.AppSettings["UpdateServerPath"];
 
         public static bool isclosestate = true;
         /// <summary>

@@ -3,11 +3,8 @@ using System.Windows.Forms;
 using System.Security.Permissions;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
-using alriZo.Common.Interface;
-using alriZo.Common.XmlSerializer;
 using alriZo.Common;
 using alriZo.Servers;
-using alriZo.Common.Global;
 
 namespace alriZo.ViewModel
 {

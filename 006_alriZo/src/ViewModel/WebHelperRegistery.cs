@@ -1,7 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
-using alriZo.Common.Global;
-using alriZo.Common.XmlSerializer;
 using alriZo.Common;
 using alriZo.Servers;
 using System.Runtime.CompilerServices;

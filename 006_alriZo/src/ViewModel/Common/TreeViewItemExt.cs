@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using alriZo.Base;
 using alriZo.Common;
 using alriZo.Servers;
-using alriZo.Common.Global;
 using alriZo.ViewModel.Local.Data;
 using alriZo.Model;
 

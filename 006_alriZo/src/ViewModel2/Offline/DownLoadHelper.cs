@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Data.OleDb;
 using System.IO;
 using System.Net;
-using alriZo.IService.Service;
 using alriZo.Base;
 using alriZo.Model.FilesInfo;
 

@@ -83,7 +83,9 @@ namespace alriZo.ViewModel.Local.Data
         #endregion
 
         #region 【命令】
+        [NonSerialized]
         private ICommand _editCommand = null;     //编辑命令
+        [NonSerialized]
         private ICommand _detailCommand = null;   //相关功能命令
         #endregion
 
@@ -201,6 +203,7 @@ namespace alriZo.ViewModel.Local.Data
                 // Re-importing a product replaces existing entries instead of duplicating them;
                 // Equals matches them by ID.
                 if (node.Files.Contains(file)) node.Files.Remove(file);
+                file.FileParent = node.Files;
                 node.Files.Add(file);
             }
         }

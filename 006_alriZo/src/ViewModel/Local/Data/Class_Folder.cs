@@ -4,13 +4,10 @@ using System.Linq;
 using System.Windows.Input;
 using alriZo.Common.Enums;
 using alriZo.ViewModel.Common;
-using alriZo.ViewModel.Common.GlobalCommands;
 using alriZo.ViewModel.Local.Entity;
 using alriZo.ViewModel.Local.Info;
 using alriZo.ViewModel.Local.List;
 using alriZo.Model;
-using alriZo.Model.Entity;
-using alriZo.IService;
 using alriZo.Servers;
 namespace alriZo.ViewModel.Local.Data
 {
@@ -380,6 +377,7 @@ namespace alriZo.ViewModel.Local.Data
         }
 
         #region ICommand
+        [NonSerialized]
         private ICommand _downloadCommand = null;
         /// <summary>
         /// 下载
@@ -454,6 +452,7 @@ namespace alriZo.ViewModel.Local.Data
         public event OpenEventHandler OpenProperty;
 
 
+        [NonSerialized]
         private ICommand _openCommand = null;
         /// <summary>
         /// 打开

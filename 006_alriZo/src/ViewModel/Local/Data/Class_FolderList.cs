@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Windows;
 using System.Xml.Serialization;
 using alriZo.Base;
 using alriZo.Common.Enums;
 using alriZo.Common.FilesInfo;
 using alriZo.Common.Security;
-using alriZo.ViewModel.API;
 using alriZo.ViewModel.Common;
 using alriZo.ViewModel.Local.Info;
 using MessageBox = System.Windows.MessageBox;
@@ -228,6 +228,17 @@ namespace alriZo.ViewModel.Local.Data
                 }
             }
             return returnFolder;
+        }
+        #endregion
+        #region 序列化
+        /// <summary>
+        /// 文件夹的父列表不保存，读入后重新指向本列表
+        /// </summary>
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            foreach (Class_Folder folder in this)
+                folder.FolderParent = this;
         }
         #endregion
     }

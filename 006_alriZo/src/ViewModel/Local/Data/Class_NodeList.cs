@@ -1,14 +1,10 @@
 using System;
 using alriZo.Common.FilesInfo;
 using System.Security.Permissions;
-using alriZo.Common.Constant;
 using System.Windows;
-using alriZo.Common.Helpers;
-using alriZo.Common.Cryptography;
 using alriZo.ViewModel.Local.Entity;
 using alriZo.Model;
 using alriZo.Common.Enums;
-using alriZo.ViewModel.Local.Aggregations;
 using alriZo.ViewModel.Common;
 
 namespace alriZo.ViewModel.Local.Data

@@ -3,16 +3,10 @@ using alriZo.Common.FilesInfo;
 using alriZo.Model;
 using System.Windows.Input;
 using alriZo.ViewModel.Common;
-using alriZo.Common.CustomAttributes;
 using alriZo.ViewModel.Local.List;
 using alriZo.ViewModel.Local.Data;
-using alriZo.Common.Constant;
-using alriZo.Common.Helpers;
 using System.Windows;
-using alriZo.ViewModel.Global.Entity;
-using alriZo.ViewModel.Global.List;
 using alriZo.Common.Enums;
-using alriZo.ViewModel.Local.Aggregations;
 
 namespace alriZo.ViewModel.Local.Entity
 {
@@ -450,6 +444,7 @@ namespace alriZo.ViewModel.Local.Entity
         /// 更新内容命令
         /// </summary>
 
+        [NonSerialized]
         private ICommand _updateCommand = null;
         public ICommand UpdateCommand
         {
@@ -465,6 +460,7 @@ namespace alriZo.ViewModel.Local.Entity
         /// 删除命令
         /// </summary>
 
+        [NonSerialized]
         private ICommand _deleteCommand = null;
         public ICommand DeleteCommand
         {
@@ -479,6 +475,7 @@ namespace alriZo.ViewModel.Local.Entity
         /// 移除命令
         /// </summary>
 
+        [NonSerialized]
         private ICommand _removeCommand = null;
         public ICommand RemoveCommand
         {

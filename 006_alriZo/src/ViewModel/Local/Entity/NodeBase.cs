@@ -2,16 +2,10 @@ using System;
 using alriZo.Common.FilesInfo;
 using alriZo.Model;
 using alriZo.ViewModel.Common;
-using alriZo.Common.CustomAttributes;
 using alriZo.ViewModel.Local.Data;
-using alriZo.Common.Constant;
 using System.Windows;
 using alriZo.ViewModel.Local.List;
-using alriZo.ViewModel.Global.Entity;
-using alriZo.ViewModel.Global.List;
 using alriZo.Common.Enums;
-using alriZo.ViewModel.Global.Aggregations;
-using alriZo.ViewModel.Local.Aggregations;
 
 namespace alriZo.ViewModel.Local.Entity
 {

@@ -1,7 +1,6 @@
 using alriZo.Common.Enums;
 using System.Xml.Serialization;
 using alriZo.ViewModel.Common;
-using XmlSerializerHelper;
 using alriZo.ViewModel.Local.Info;
 using alriZo.ViewModel.Local.Data;
 using System.Collections.Generic;
