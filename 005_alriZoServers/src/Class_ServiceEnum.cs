@@ -73,6 +73,50 @@ namespace alriZo.Servers
             /// 管理员用户
             /// </summary>
             SuperUser = 9,
+
+            // 下载队列（Class_BGDLResourcePack）使用的名称
+            /// <summary>
+            /// 操作成功
+            /// </summary>
+            DBOpSucceed = Success,
+            UserCheckfail = AuthFailed,
+            SQLfail = WSFailed,
+            WCFfail = DBFailed,
+            ActionFail = ParseFailed,
+            UploadFail = UploadFailed,
+            Repeat = ItemExist,
+            Nodata = NotFound,
+            Unexpected = UNError,
+            Nopower = NoRight,
+
+            // 登录（winUserLogin）使用的名称
+            AccPassWordIncorrect = AuthFailed,
+            ServiceFailer = WSFailed,
+            OperateSQLServerFailer = DBFailed,
+            ReturnModel = ParseFailed,
+            DataExists = ItemExist,
+            NoData = NotFound,
+            Unknown = UNError,
+            AccInvalid = NoRight,
+
+            // 修改密码（winPasswordEdit）使用的名称
+            ParamInvalid = AuthFailed,
+            ServiceFailed = WSFailed,
+            DbFailed = DBFailed,
+            EmptyNick = NotFound,
+            UnKown = UNError,
+            /// <summary>
+            /// 未收集
+            /// </summary>
+            UnCollection = 10,
+            /// <summary>
+            /// 超过最大连接数
+            /// </summary>
+            MaxLink = 11,
+            /// <summary>
+            /// 参数为空
+            /// </summary>
+            ParamEmpty = 12,
         }
     }
 }

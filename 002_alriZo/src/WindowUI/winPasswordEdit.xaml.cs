@@ -237,11 +237,11 @@ namespace alriZo.WindowUI
         /// <param name="newPassword"></param>
         private void ChangePass(string userName, string oldPassword, string newPassword)
         {
-            //修改密码
-            Class_ServiceEnum.WebState state = (Class_ServiceEnum.WebState)UserManager.ModUserPassword(userName,oldPassword,newPassword);
-
             try
             {
+                //修改密码
+                Class_ServiceEnum.WebState state = (Class_ServiceEnum.WebState)UserManager.ModUserPassword(userName,oldPassword,newPassword);
+
                 switch (state)
                 {
                     case Class_ServiceEnum.WebState.UnKown:

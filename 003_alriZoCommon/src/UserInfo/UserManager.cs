@@ -26,6 +26,7 @@ namespace alriZo.Common.UserInfo
 
         public static List<UserModel> ReadEmpowerUserList(string EmpowerPath)
         {
+            UserInfoList.Clear();
             if (File.Exists(EmpowerPath))
             {
                 string[] strArray;
@@ -39,10 +40,6 @@ namespace alriZo.Common.UserInfo
                         strArray = strArray2[num].Split(new char[] { '|' });
                         if (strArray.Length < 5)
                         {
-                            File.Delete(Paths.UserInfoFile);
-                            FileStream stream2 = File.Create(Paths.UserInfoFile);
-                            stream2.Close();
-                            GetDefaultUser();
                             return null;
                         }
                         UserInfoModel = new UserModel();
@@ -300,7 +297,7 @@ namespace alriZo.Common.UserInfo
             string userAuthority = string.Empty;
             string kindergarten = string.Empty;
             string str5 = string.Empty;
-            if (dsuserinfo.Tables[0].Rows.Count > 0)
+            if (dsuserinfo != null && dsuserinfo.Tables[0].Rows.Count > 0)
             {
                 num = int.Parse(dsuserinfo.Tables[0].Rows[0][0].ToString());
                 nick = dsuserinfo.Tables[0].Rows[0][2].ToString();
