@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using alriZo.Common.Enums;
-using alriZo.Common.Helper;
 using alriZo.ViewModel.Common;
 using alriZo.Model;
 using alriZo.Model.FilesInfo;
