@@ -360,6 +360,7 @@ namespace alriZo
                     // logged-in user.
                     ViewModel.Local.List.alriZoList.Load();
                     //加载本地任务数据
+                    Class_BGDLManage.WriteData();
                     Class_BGDLManage.CreateResourcePackPath();
                     Class_BGDLManage.ReadData();
                 }

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 
-using XmlSerializerHelper;
 using alriZo.Common.FilesInfo;
 using System.Windows.Controls;
 

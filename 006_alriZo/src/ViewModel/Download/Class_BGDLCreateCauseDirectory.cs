@@ -380,7 +380,7 @@ namespace alriZo.ViewModel.Download
                     }
                     
                     alriZo.Model.FilesInfo.Class_BGResourceChild OBGResourceChild=new alriZo.Model.FilesInfo.Class_BGResourceChild();//用于存放DownLoadResource.DownLoad
-                    if (!this.CreateResourcePackChild(ref OBGResourceChild
+                    if (!CreateResourcePackChild(ref OBGResourceChild
                                     , varODownLoadSourceData_Resource.LResourcePackId.ToString().Trim() //资源包ID
                                     , strDownLoadResource_DestinationId//文件ID
                                     , strDownLoadResource_Url_SourceUrl  //文件URL

@@ -511,7 +511,7 @@ namespace alriZo.ViewModel.Download
                         if (varODownLoadSourceData_Resource.ProductData.ProductDetail[i].DetID.ToString().Trim() == varSDetId)
                         {
                             varODownLoadSourceData_Resource.ProductData.ProductDetail[i].DatStoreAdd = varSFilePath + ".alrizo";
-                            if (!File.Exists(varSFilePath + ".alriZo"))
+                            if (!File.Exists(varSFilePath + ".alrizo"))
                             {
                                 string strPassword = Class_User.UserKey;
                                 string strSourceFilePath = varSFilePath + ".alrizo";

@@ -40,9 +40,9 @@ namespace alriZo.ViewModel.Download
         public static Class_FGResourcePackISStart OAllISStart { get; set; } = new Class_FGResourcePackISStart();
         public static String StrLastException { get; set; } = "";
         /// <summary>
-        /// Root address that pack download URLs are built from.
+        /// Root address that pack download URLs are built from (App.config appSettings "DLRootUrl", ends with "/").
         /// </summary>
-        public static String StrDLRootUrl { get; set; } = "http://resources.example/"; 
+        public static String StrDLRootUrl { get; set; } = System.Configuration.ConfigurationManager.AppSettings["DLRootUrl"];
         public static String StrDLRootPath { get; set; } = "";
         /// <summary>
         /// Byte limit, 1024000 = 1000 x 1024 bytes.

@@ -276,10 +276,10 @@ namespace alriZo.ViewModel.Download
             varODownLoadObject.ResourceChild.BDownLoading_Status = true;
 
             // 判断资源是否存在
-            if (System.IO.File.Exists(varODownLoadObject.ResourceChild.StrFile_Path + ".alriZo"))
+            if (System.IO.File.Exists(varODownLoadObject.ResourceChild.StrFile_Path + ".alrizo"))
             {
                 // 是加密文件，检查是否能解密
-                if (alriZo.Common.Security.EncrytionFile.CheckDecryptFile(varODownLoadObject.ResourceChild.StrFile_Path + ".alriZo", alriZo.Model.Class_User.UserKey))
+                if (alriZo.Common.Security.EncrytionFile.CheckDecryptFile(varODownLoadObject.ResourceChild.StrFile_Path + ".alrizo", alriZo.Model.Class_User.UserKey))
                 {
                     //存在此临时文件进行续传操作
                     this.Compatible(varOFGResourcePack, varOBGResourceChildList, ref varODownLoadObject);
@@ -287,7 +287,7 @@ namespace alriZo.ViewModel.Download
                 else
                 {
                     // 解密失败，直接删除文件重新加载
-                    System.IO.File.Delete(varODownLoadObject.ResourceChild.StrFile_Path + ".alriZo");
+                    System.IO.File.Delete(varODownLoadObject.ResourceChild.StrFile_Path + ".alrizo");
                 }
             }
             //获取文件对象

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using alriZo.Common.Global;
-using alriZo.Common.Client;
 using alriZo.Common.Helper;
-using alriZo.Common.Interface;
 using alriZo.Common.Enums;
 using alriZo.Base;
-using alriZo.IService.Service;
 using alriZo.ViewModel.Common;
 using alriZo.Model.FilesInfo;
 using alriZo.Common;
@@ -44,8 +40,8 @@ namespace alriZo.ViewModel.Download
         /// Starts non-null so callers can fill download info without creating it first; the other
         /// fields stay null until set.
         /// </summary>
-        Local.Info.Pro_DLoadInfo productDownLoadInfoData = new Local.Info.Pro_DLoadInfo();
-        public Local.Info.Pro_DLoadInfo ProductDownLoadInfoData
+        Class_BGResourcePackDLDescription productDownLoadInfoData = new Class_BGResourcePackDLDescription();
+        public Class_BGResourcePackDLDescription ProductDownLoadInfoData
         {
             get { return productDownLoadInfoData; }
             set { productDownLoadInfoData = value; }

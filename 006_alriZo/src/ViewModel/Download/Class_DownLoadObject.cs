@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Data.OleDb;
-using alriZo.IService.Service;
 using alriZo.Base;
 using alriZo.Model.FilesInfo;
 
