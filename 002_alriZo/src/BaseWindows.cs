@@ -1,7 +1,6 @@
 using alriZo.Common;
 using alriZo.Common.Enums;
 using alriZo.Common.UserInfo;
-using alriZo.Common.Xml;
 using alriZo.Model;
 using alriZo.PageUI;
 using alriZo.ViewModel;
@@ -325,8 +324,8 @@ namespace alriZo
                     gridAll.SelectedIndex = 3;
 
                 string str = tbtext.Text.Trim();
-                if (UserListINstance == null)
-                    UserListINstance = new pgUserList(str);
+                // 每次搜索用新的关键字建立页面
+                UserListINstance = new pgUserList(str);
                 FrmTemplate.Navigate(UserListINstance);
             };
             //注册
@@ -432,9 +431,8 @@ namespace alriZo
                 if (!Class_User.IsLogin)
                 {
                     Common.Class_Message.ShowDialog("请先登录您的帐号信息！", Title, CustomMsgEnum.MsgBtn.btnOK);
-                    winUserLogin objWindow = new winUserLogin();
-                    objWindow.Owner = this;
-                    objWindow.ShowDialog();
+                    // 与登录按钮相同：登录成功后刷新用户、选项卡与列表
+                    UserLogin.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                     return;
                 }
                 winPasswordEdit objWindow2 = new winPasswordEdit(Class_User.Nick);

@@ -8,10 +8,9 @@ using alriZo.Common;
 using alriZo.ViewModel;
 using System.Windows;
 using alriZo.ViewModel.Download;
-using alriZo.ViewModel.Upload;
 using alriZo.ViewModel.Local.List;
 using alriZo.ViewModel.Class_WebBrowserManage;
-using alriZo.ViewModel.Class_WebBrowseControl;
+using static alriZo.ViewModel.Class_WebBrowseControl;
 
 namespace alriZo
 {

@@ -26,8 +26,8 @@ namespace alriZo
             InitializePath();
             // 获取当前用户名
             alriZo.Common.UserInfo.UserManager.GetLastLoginUser();
-            // 2.0 对光盘的兼容
-            if (alriZo.Model.Class_User.Nick != "default" && alriZo.Model.Class_User.UserAuthority != "1") JRVERSION();
+            // 2.0 对光盘的兼容（升级窗口与下载任务的控件要在界面线程建立）
+            if (alriZo.Model.Class_User.Nick != "default" && alriZo.Model.Class_User.UserAuthority != "1") this.Dispatcher.Invoke(new System.Action(JRVERSION));
             // 加载用户资源
             alriZo.ViewModel.Local.List.alriZoList.Load();
             // Keeps the loading screen open one more second after loading ends.

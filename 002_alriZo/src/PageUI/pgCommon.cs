@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using alriZo.Common;
 using alriZo.WindowUI;
-using System.Data.Entity.Infrastructure;
 using alriZo.Common.Enums;
 using System.Windows.Threading;
 using System.Net.NetworkInformation;

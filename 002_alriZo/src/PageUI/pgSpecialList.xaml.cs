@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using alriZo.Common.Enums;
 using alriZo.ViewModel.Local.List;
 using System.Windows.Forms;
-using alriZo.Common.Define;
 
 namespace alriZo.PageUI
 {

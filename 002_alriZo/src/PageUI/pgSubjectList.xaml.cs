@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using alriZo.Common;
 using alriZo.Model;
-using alriZo.ViewModel.Local.Base;
 using alriZo.ViewModel.Local.Data;
 using alriZo.ViewModel.Local.List;
 

@@ -9,7 +9,6 @@ using alriZo.Common.Security;
 using alriZo.Common.Enums;
 using alriZo.Common.UserInfo;
 using alriZo.ViewModel;
-using alriZo.ViewModel.ProjectFlow;
 
 namespace alriZo.WindowUI
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using alriZo.Common;
 using alriZo.Common.Enums;
 
-using alriZo.Common.Define;
 using alriZo.ViewModel.Local.Data;
 using alriZo.ViewModel.Local.List;
 

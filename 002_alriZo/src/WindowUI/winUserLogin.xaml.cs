@@ -8,7 +8,7 @@ using alriZo.Common.Enums;
 using alriZo.Base;
 using alriZo.Common.Security;
 using alriZo.Common.UserInfo;
-using alriZo.Servers.Class_ServiceEnum;
+using static alriZo.Servers.Class_ServiceEnum;
 
 namespace alriZo.WindowUI
 {
