@@ -78,7 +78,7 @@ namespace alriZo.Commands
                 GridViewColumnHeader viewColumnHeader = e.Source as GridViewColumnHeader;
 
                 string viewColumnHeaderString = (string)viewColumnHeader.GetValue(ListViewSortBehavior.SortFieldProperty);
-                ListView listview = Class_FindElement.VisualUpwardSearch<ListView>(viewColumnHeader);
+                ListView listview = (ListView)Class_FindElement.VisualUpwardSearch<ListView>(viewColumnHeader);
                 // The old arrow and the sort are cleared first, so the list sorts by one column
                 // only.
                 if (null != _sortColumnHeader)

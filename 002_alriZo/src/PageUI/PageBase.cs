@@ -375,7 +375,14 @@ namespace alriZo.PageUI
             Class_Node node = _treeView.SelectedItem as Class_Node;
             if (Class_Message.ShowDialog(string.Format("确定要删除分类“{0}”吗？", node.NodeName), CustomMsgEnum.MsgBtn.OKCancel) == CustomMsgEnum.MsgResult.OK)
             {
-                node.Parent.Remove(node);
+                // 按引用找到节点的位置（NodeBase.Equals 不认派生类型，Remove 找不到它）
+                int index = 0;
+                foreach (Class_Node item in node.Parent)
+                {
+                    if (item == node) break;
+                    index++;
+                }
+                node.Parent.RemoveAt(index);
                 alriZoList.UserList.Save();
             }
         }
