@@ -48,9 +48,20 @@ namespace alriZo.Tests
         /// <summary>程序启动：Settings.Current，然后照 WinReLoad.InitializePath 填写 Paths。</summary>
         private static void StartProgram()
         {
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            string local = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Dir);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Dir);
-            Paths.DataFolder = Settings.Current.DataFolder;
+            try
+            {
+                Paths.DataFolder = Settings.Current.DataFolder;
+            }
+            finally
+            {
+                // The environment is the process's own: put it back once Settings.Current exists.
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", local);
+            }
             Paths.UserInfoFile = Settings.Current.UserInfoFile;
             Paths.updatePath = Settings.Current.updatePath;
             Paths.behaviorPath = Settings.Current.behaviorPath;
