@@ -10,7 +10,6 @@ using alriZo.ViewModel;
 using System.Windows.Shapes;
 using s = MindFusion.Diagramming.Wpf;
 using alriZo.Model;
-using MindFusion.Diagramming.Wpf.Serialization;
 using System.IO;
 using Microsoft.Win32;
 using System.Drawing.Imaging;

@@ -8,7 +8,6 @@ using System.IO;
 
 using alriZo.ViewModel.Local.Data;
 using alriZo.Common;
-using alriZo.Common.Define;
 using alriZo.Common.Enums;
 using VLC.Player;
 
@@ -45,7 +44,7 @@ namespace alriZo.WindowUI
             }
             catch (Exception e)
             {
-                Class_Message.ShowDialog("初始化播放器：\r\n" + e.Message.ToString(), "播放器");
+                Class_Message.ShowDialog("初始化播放器：\r\n" + e.Message.ToString(), "播放器", CustomMsgEnum.MsgBtn.BtnOk);
                 // Returning here leaves RootGrid without the player row or control.
                 return;
             }

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Data.OleDb;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using alriZo.ViewModel.Common;
 using alriZo.Base;
 using alriZo.Model;
