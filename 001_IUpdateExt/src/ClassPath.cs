@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 
 namespace IUpdateExt
@@ -25,25 +26,25 @@ namespace IUpdateExt
             {
                 try
                 {
-                    string serverAddress = "http://192.168.0.66/";
+                    string serverAddress = ConfigurationManager.AppSettings["DServerLanAddress"];
                     return serverAddress;
                 }
                 catch
                 {
-                    return "http://203.0.113.10/";
+                    return ConfigurationManager.AppSettings["DServerAddress"];
                 }
             }
             else
             {
-                return "http://203.0.113.10/";
+                return ConfigurationManager.AppSettings["DServerAddress"];
             }
         }
 
         public static string datapath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "alriZo");
         public static string localpath = Path.Combine(datapath, "update.xml");
 
-        public static string serverpath = "http://203.0.113.10/staticback/resource/alriZo/update.xml";
-        public static string versionlist = "http://203.0.113.10/staticback/resource/alriZo/VersionList.xml";
+        public static string serverpath = ConfigurationManager.AppSettings["UpdateServerPath"];
+        public static string versionlist = ConfigurationManager.AppSettings["VersionListPath"];
 
         public static string basedir = AppDomain.CurrentDomain.BaseDirectory;
         public static string tempdir = Path.Combine(datapath, "temp");
