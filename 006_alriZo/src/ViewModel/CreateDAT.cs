@@ -35,6 +35,8 @@ namespace alriZo.ViewModel
             DataSet ds = null;
             long[] arrType = new long[] { 59, 64, 65, 66, 67, 68, 69, 97, 98, 99, 168, 46, 47, 48, 49, 50, 51, 100, 101, 102, 169, 170, 52, 53, 54, 55, 56, 57, 103, 104, 105, 171, 172, 40, 41, 42, 43, 44, 45, 106, 107, 108, 70, 71, 72, 73, 74, 75, 109, 110, 111 };
             alriZo.Servers.Class_ServiceEnum.WebState webState = alriZo.Servers.Class_ServiceFunction.ProductGetByProID("demo_user", "<PASSWORD_HASH>", arrType, ref ds);
+            if (webState != alriZo.Servers.Class_ServiceEnum.WebState.Success || ds == null)
+                return;
 
             List<Resource> ListResource = Resource.ParseDataset(ds);
 
@@ -48,6 +50,8 @@ namespace alriZo.ViewModel
         /// <param name="sTemp"></param>
         private static void Exedat(List<Resource> ListResource, String sTemp)
         {
+            //模板在单独的专题列表中生成，不加入用户的专题列表
+            SpecialList template = new SpecialList();
             foreach (Resource itemres in ListResource)
             {
                 ////文件使用真实路径
@@ -75,6 +79,8 @@ namespace alriZo.ViewModel
                 for (int i = 0; i < itemres.ProductData.ProductDetail.Count(); i++)
                 {
                     string DatDescription = itemres.ProductData.ProductDetail[i].DatDescription;
+                    Pro_Level level = Pro_Level.GetLevel(itemres.ProductData.ProductLevel, itemres.ProductData.ProductDetail[i].ProLevelID);
+                    LevelName = level == null ? string.Empty : level.LevelName;
                     string DatStoreAdd = string.Empty;
                     ////循环dat文件地址
                     if (LevelName == string.Empty)
@@ -90,9 +96,9 @@ namespace alriZo.ViewModel
 
 
                 //向默认的专题添加数据
-                alriZoList.SpecialList.AddResource(itemres);
+                template.AddResource(itemres);
                 //保存专题文件夹
-                alriZoList.SpecialList.Save(sTemp);
+                template.Save(sTemp);
             }
         }
 

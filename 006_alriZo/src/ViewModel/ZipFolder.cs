@@ -126,7 +126,7 @@ namespace alriZo.ViewModel
                 if (Directory.Exists(file))//资源文件夹 
                 {
                     string pPath = parentPath;
-                    pPath += file.Substring(file.LastIndexOf("\\") + 1);
+                    pPath += Path.GetFileName(file);
                     pPath += "\\";
                     // Recurses with the folder name appended so the archive keeps the folder tree
                     // relative to the packed directory.
@@ -134,11 +134,10 @@ namespace alriZo.ViewModel
                 }
                 else
                 {
-                    string strTarFileName = parentPath + file.Substring(file.LastIndexOf("\\") + 1);
+                    string strTarFileName = parentPath + Path.GetFileName(file);
         
-                    // The comparison is case-sensitive against ".alriZo", so other casings are
-                    // stored without re-encryption.
-                    if (Path.GetExtension(strTarFileName) == EncriptedFileExtension)
+                    // Downloaded files end in ".alrizo"; any casing is re-encrypted.
+                    if (Path.GetExtension(strTarFileName).Equals(EncriptedFileExtension, StringComparison.OrdinalIgnoreCase))
                     {
                         if (File.Exists(file))
                         {
@@ -179,7 +178,7 @@ namespace alriZo.ViewModel
                             System.IO.File.Copy(file + ".tmp", file, true);
                         }
                     }
-                    if (System.IO.Path.GetExtension(strTarFileName) == EncriptedFileExtension)
+                    if (System.IO.Path.GetExtension(strTarFileName).Equals(EncriptedFileExtension, StringComparison.OrdinalIgnoreCase))
                     {
                         if (System.IO.File.Exists(file))
                         {

@@ -273,7 +273,7 @@ namespace alriZo.ViewModel.common
             if (Listzip.Count > 0)
             {
                 //判断当前文件是否在权限内，在的话就进行解压文件
-                if (Listzip.Contains(originsource.Substring(originsource.LastIndexOf('\\') + 1, originsource.Length - originsource.LastIndexOf('\\') - 1)))
+                if (Listzip.Contains(Path.GetFileName(originsource)))
                 {
                     //////【3】=====解压缩指定年级的数据到本地用户专题文件夹=====//////
                     if (!Class_UpVer.DeCompressiZip(originsource, folderpath))
@@ -297,9 +297,7 @@ namespace alriZo.ViewModel.common
             string[] intTemp = new string[Temps.Length];
             for (int i = 0; i < Temps.Length; i++)
             {
-                int intTempPort = Temps[i].ToString().LastIndexOf('\\') + 1;
-                int intlength = Temps[i].Length - Temps[i].LastIndexOf('\\') - 1;
-                intTemp[i] = Temps[i].ToString().Substring(intTempPort, intlength);
+                intTemp[i] = Path.GetFileName(Temps[i]);
             }
             return intTemp;
         }

@@ -31,6 +31,9 @@ namespace alriZo.ViewModel.Local.Computer
 
         public Class_Computer(string varSPath, FileSystemObjectType varObType) : this(Path.GetFileName(varSPath), varSPath, varObType)
         {
+            // 搜索结果也带文件类型，双击时按类型打开
+            if (varObType == FileSystemObjectType.File)
+                this.FileType = alriZoList.FilterList.GetProductType(varSPath);
         }
 
         public Class_Computer(string varSName, string varSPath, FileSystemObjectType varObType)
