@@ -194,11 +194,8 @@ namespace alriZo.ViewModel
        public const String EncriptedFileExtension = ".alriZo";
        public static String GetFileFullPath(String encritpedFileFullPath)
        {
-           String filePath = encritpedFileFullPath.Substring(0, encritpedFileFullPath.LastIndexOf("\\"));
-           String fileName = encritpedFileFullPath.Substring(encritpedFileFullPath.LastIndexOf("\\") + 1);
-           // Strips the extension length, for example "C:\a\b.doc.alriZo" becomes "C:\a\b.doc";
-           // the path must contain a backslash.
-           String fileFullPath = filePath + "\\" + fileName.Substring(0, fileName.Length - EncriptedFileExtension.Length);
+           // Strips the extension length, for example "C:\a\b.doc.alriZo" becomes "C:\a\b.doc".
+           String fileFullPath = encritpedFileFullPath.Substring(0, encritpedFileFullPath.Length - EncriptedFileExtension.Length);
            return fileFullPath; 
        }
 #region

@@ -163,6 +163,8 @@ namespace alriZo.ViewModel.Local.Data
                 // are built beneath it.
                 files.ParentFolder = product_folder;
                 #region 添加文件
+                //与级别文件夹一样，以新的文件替换原有的文件
+                product_folder.Files.Clear();
                 product_folder.Files.AddRange(files);
                 #endregion
 
