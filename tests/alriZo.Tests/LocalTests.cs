@@ -163,7 +163,6 @@ namespace alriZo.Tests
                 item.NodeID = DateTime.Now.Ticks;
                 item.NodeName = "语言活动";
                 item.Parent = node.Nodes;
-                item.ParentID = node.NodeID;
                 item.CanRefresh = false;
                 item.CanRemove = true;
                 item.CanRename = true;
