@@ -158,6 +158,8 @@ namespace alriZo.ViewModel
         {
             //写入下载文件
             CreateSystemFile();
+            //解压升级程序留在临时目录的升级包
+            DoZipUpdate(strpath);
         }
 
         /// <summary>
