@@ -117,8 +117,10 @@ namespace alriZo.ViewModel
                 link.Brush = _LinkBrush;
             diagram.Links.Add(link);
 
+            // 只有挂在根节点下的树才排列（画布上单独删掉父节点后留下的节点没有方向）
             ShapeNode root = FindRoot(varParent);
-            DirectionArrange(diagram, root, (TreeLayoutDirections)root.Tag);
+            if (root.Tag is TreeLayoutDirections)
+                DirectionArrange(diagram, root, (TreeLayoutDirections)root.Tag);
         }
 
         /// <summary>
@@ -144,7 +146,8 @@ namespace alriZo.ViewModel
                 diagram.Nodes.Remove(node);
             }
             CurrNode = null;
-            DirectionArrange(diagram, root, (TreeLayoutDirections)root.Tag);
+            if (root.Tag is TreeLayoutDirections)
+                DirectionArrange(diagram, root, (TreeLayoutDirections)root.Tag);
         }
 
         /// <summary>
