@@ -150,20 +150,20 @@ namespace alriZo.ViewModel.Download
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter vBinaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                     Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList = (Class_FGResourcePackList)vBinaryFormatter.Deserialize(vFileReadResourcePackFGCauseData);
                     vFileReadResourcePackFGCauseData.Close();
-                }
 
-
-                foreach (Class_FGResourcePack DResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.DResourcePackList)
-                {
-                    Class_FGResourcePack oResourcePack = DResourcePack;
-                    oResourcePack.StrResourcePack_IcoPath = DResourcePack.StrResourcePack_IcoPath;
-                    LoadResourcePackD(oResourcePack);
-                }
-                foreach (Class_FGResourcePack FResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.FResourcePackList)
-                {
-                    Class_FGResourcePack oResourcePack = FResourcePack;
-                    oResourcePack.StrResourcePack_IcoPath = FResourcePack.StrResourcePack_IcoPath;
-                    LoadResourcePackF(oResourcePack);
+                    // 只为读入的资源包建立控件（本次运行中加入的资源包已有控件）
+                    foreach (Class_FGResourcePack DResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.DResourcePackList)
+                    {
+                        Class_FGResourcePack oResourcePack = DResourcePack;
+                        oResourcePack.StrResourcePack_IcoPath = DResourcePack.StrResourcePack_IcoPath;
+                        LoadResourcePackD(oResourcePack);
+                    }
+                    foreach (Class_FGResourcePack FResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.FResourcePackList)
+                    {
+                        Class_FGResourcePack oResourcePack = FResourcePack;
+                        oResourcePack.StrResourcePack_IcoPath = FResourcePack.StrResourcePack_IcoPath;
+                        LoadResourcePackF(oResourcePack);
+                    }
                 }
             }
             catch
@@ -259,21 +259,22 @@ namespace alriZo.ViewModel.Download
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter vBinaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                     Class_BGDLManageObject.SBGResourcePackList = (ObservableCollection<Class_BGSResourcePack>)vBinaryFormatter.Deserialize(vFileReadResourcePackChildListCauseData);
                     vFileReadResourcePackChildListCauseData.Close();
-                }
 
-                var sBGResourcePack = from BGResourcePack in Class_BGDLManageObject.SBGResourcePackList where (BGResourcePack.BResourcePackFinish_Status == false) select BGResourcePack;
+                    // 只为读入的资源包建立下载用的资源包（本次运行中加入的资源包已在列表中）
+                    var sBGResourcePack = from BGResourcePack in Class_BGDLManageObject.SBGResourcePackList where (BGResourcePack.BResourcePackFinish_Status == false) select BGResourcePack;
 
-                foreach (Class_BGSResourcePack BGResourcePack in sBGResourcePack)
-                {
-                    Class_BGMResourcePack mBGResourcePack = new Class_BGMResourcePack();
-                    mBGResourcePack.StrResourcePack_Id = BGResourcePack.StrResourcePack_Id;
-                    mBGResourcePack.StrResourcePack_Version = BGResourcePack.StrResourcePack_Version;
-                    mBGResourcePack.OBGResourcePackChild_List = BGResourcePack.OBGResourcePackChild_List;
-                    mBGResourcePack.BResourcePackDL_Status = BGResourcePack.BResourcePackDL_Status;
-                    mBGResourcePack.BResourcePackDelete_Status = BGResourcePack.BResourcePackDelete_Status;
-                    mBGResourcePack.BResourcePackFinish_Status = BGResourcePack.BResourcePackFinish_Status;
-                    mBGResourcePack.BResourcePackDLing_Status = BGResourcePack.BResourcePackDLing_Status;
-                    Class_BGDLManageObject.MBGResourcePackList.Add(mBGResourcePack);
+                    foreach (Class_BGSResourcePack BGResourcePack in sBGResourcePack)
+                    {
+                        Class_BGMResourcePack mBGResourcePack = new Class_BGMResourcePack();
+                        mBGResourcePack.StrResourcePack_Id = BGResourcePack.StrResourcePack_Id;
+                        mBGResourcePack.StrResourcePack_Version = BGResourcePack.StrResourcePack_Version;
+                        mBGResourcePack.OBGResourcePackChild_List = BGResourcePack.OBGResourcePackChild_List;
+                        mBGResourcePack.BResourcePackDL_Status = BGResourcePack.BResourcePackDL_Status;
+                        mBGResourcePack.BResourcePackDelete_Status = BGResourcePack.BResourcePackDelete_Status;
+                        mBGResourcePack.BResourcePackFinish_Status = BGResourcePack.BResourcePackFinish_Status;
+                        mBGResourcePack.BResourcePackDLing_Status = BGResourcePack.BResourcePackDLing_Status;
+                        Class_BGDLManageObject.MBGResourcePackList.Add(mBGResourcePack);
+                    }
                 }
             }
             catch (Exception error)

@@ -290,8 +290,8 @@ namespace alriZo.ViewModel.Download
                     System.IO.File.Delete(varODownLoadObject.ResourceChild.StrFile_Path + ".alrizo");
                 }
             }
-            //获取文件对象
-            if (Class_BGDLManageObject.OPublicDownLoad.CreateFileStream(varODownLoadObject.ResourceChild.StrFile_Path, ref OWriteStream, ref tmpoldbyte))
+            //获取文件对象（已由 Compatible 完成的资源不再下载）
+            if (!varODownLoadObject.ResourceChild.BDownLoad_Finish && Class_BGDLManageObject.OPublicDownLoad.CreateFileStream(varODownLoadObject.ResourceChild.StrFile_Path, ref OWriteStream, ref tmpoldbyte))
             {
                 varODownLoadObject.OWriteStream = OWriteStream;
                 // Length already on disk, used as the resume offset for the HTTP request.
