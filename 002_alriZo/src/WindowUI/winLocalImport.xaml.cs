@@ -310,9 +310,9 @@ namespace alriZo.WindowUI
                 {
                     this.tbStatus.Text = varSPath;
                 }));
-            // The status text "搜索完毕" is also the completion signal. If the search reports
-            // different text, the buttons are never reset.
-            if (varSPath.Equals("搜索完毕")) StopSearch();
+            // The status text "搜索完成！" (sent from the search thread) is also the completion
+            // signal; the buttons are reset on the UI thread once the search thread has returned.
+            if (varSPath.Equals("搜索完成！")) this.Dispatcher.BeginInvoke(new Action(StopSearch));
         }
         #endregion
 

@@ -166,7 +166,9 @@ namespace alriZo.WindowUI
             string unit = "";
             string gunit = "";
             List<long> produceID = _selectedCourseID;
-            List<FileInfo> infos = new List<FileInfo>();
+            // 同一班级学期的产品收在一起，每组压缩一次（逐个压缩时同名的压缩包会被后一个覆盖）
+            Dictionary<string, List<FileInfo>> groups = new Dictionary<string, List<FileInfo>>();
+            List<FileInfo> infos = null;
             for (int i = 0; i < listViewCourse.Items.Count; i++)
             {
                 Class_Folder info = (Class_Folder)listViewCourse.Items[i];
@@ -176,6 +178,8 @@ namespace alriZo.WindowUI
                 unit = names.Replace("]", "");
                 if (unit != "全班级[全学期]")
                 {
+                    if (!groups.TryGetValue(unit, out infos))
+                        groups[unit] = infos = new List<FileInfo>();
                     if (gunit.Equals(info.GroupField, StringComparison.CurrentCultureIgnoreCase))
                     {
                         string path = info.ItemName;
@@ -185,16 +189,15 @@ namespace alriZo.WindowUI
                         if (old == null)
                             infos.Add(f);
                     }
-
-
-                    //把选中的文件夹压缩到硬盘
-
-                    string outfile = _outputDirectory + "\\" + unit + ".zip";
-                    string sourceDirectory = Paths.DataFolder + "\\" + Class_User.Nick + "\\专题\\";
-                    alriZo.ViewModel.ZipFolder.ZipFile(infos, sourceDirectory, outfile);                   
-                    infos.Clear();
-
                 }
+            }
+            foreach (KeyValuePair<string, List<FileInfo>> group in groups)
+            {
+                //把选中的文件夹压缩到硬盘
+
+                string outfile = _outputDirectory + "\\" + group.Key + ".zip";
+                string sourceDirectory = Paths.DataFolder + "\\" + Class_User.Nick + "\\专题\\";
+                alriZo.ViewModel.ZipFolder.ZipFile(group.Value, sourceDirectory, outfile);
             }
             return "ok";
 
