@@ -71,7 +71,7 @@ namespace alriZo.PageUI
             nodeStyle.Setters.Add(new Setter(TreeViewItem.IsExpandedProperty, new Binding("IsExpanded") { Mode = BindingMode.TwoWay }));
             _treeView.ItemContainerStyle = nodeStyle;
             _treeView.SelectedItemChanged += TreeView_SelectedItemChanged;
-            // 自建分类页可以新建、重命名、删除分类
+            // 自建分类页可以新建、重命名分类
             if (_uiType == UIListTypeEnum.UIType.ListUser)
                 _treeView.ContextMenu = CreateNodeMenu();
 
@@ -336,22 +336,18 @@ namespace alriZo.PageUI
         {
             MenuItem add = new MenuItem { Header = "新建分类" };
             MenuItem rename = new MenuItem { Header = "重命名" };
-            MenuItem remove = new MenuItem { Header = "删除分类" };
             add.Click += (s, e) => EditNode(true);
             rename.Click += (s, e) => EditNode(false);
-            remove.Click += (s, e) => RemoveNode();
 
             ContextMenu menu = new ContextMenu();
             menu.Items.Add(add);
             menu.Items.Add(rename);
-            menu.Items.Add(remove);
-            // 资源库节点下不建分类；只有可重命名、可删除的节点才可重命名、删除
+            // 资源库节点下不建分类；只有可重命名的节点才可重命名
             menu.Opened += (s, e) =>
             {
                 Class_Node node = _treeView.SelectedItem as Class_Node;
                 add.IsEnabled = node != null && !node.IsShowStore;
                 rename.IsEnabled = node != null && node.CanRename;
-                remove.IsEnabled = node != null && node.CanRemove;
             };
             return menu;
         }
@@ -365,26 +361,6 @@ namespace alriZo.PageUI
             win.Owner = Window.GetWindow(this);
             if (win.ShowDialog() == true)
                 alriZoList.UserList.Save();
-        }
-
-        /// <summary>
-        /// 删除分类，保存自建分类列表
-        /// </summary>
-        private void RemoveNode()
-        {
-            Class_Node node = _treeView.SelectedItem as Class_Node;
-            if (Class_Message.ShowDialog(string.Format("确定要删除分类“{0}”吗？", node.NodeName), CustomMsgEnum.MsgBtn.OKCancel) == CustomMsgEnum.MsgResult.OK)
-            {
-                // 按引用找到节点的位置（NodeBase.Equals 不认派生类型，Remove 找不到它）
-                int index = 0;
-                foreach (Class_Node item in node.Parent)
-                {
-                    if (item == node) break;
-                    index++;
-                }
-                node.Parent.RemoveAt(index);
-                alriZoList.UserList.Save();
-            }
         }
 
         #endregion
