@@ -4,13 +4,12 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-
 using alriZo.Common.Enums;
 
 namespace alriZo.Common.FilesInfo
 {
     /// <summary>
-    /// 系统图标：由 Windows 外壳取得文件、文件夹、驱动器的图标与特殊文件夹的显示名称
+    /// 系统图标：取得文件、文件夹、驱动器和“计算机”在资源管理器中的图标和显示名称
     /// </summary>
     public static class Class_SystemIcon
     {
@@ -26,12 +25,12 @@ namespace alriZo.Common.FilesInfo
             public string szTypeName;
         }
 
-        private const uint SHGFI_ICON = 0x100;
-        private const uint SHGFI_SMALLICON = 0x1;
-        private const uint SHGFI_LARGEICON = 0x0;
-        private const uint SHGFI_DISPLAYNAME = 0x200;
-        private const uint SHGFI_TYPENAME = 0x400;
-        private const uint SHGFI_PIDL = 0x8;
+        private const uint SHGFI_ICON = 0x000000100;
+        private const uint SHGFI_DISPLAYNAME = 0x000000200;
+        private const uint SHGFI_TYPENAME = 0x000000400;
+        private const uint SHGFI_LARGEICON = 0x000000000;
+        private const uint SHGFI_SMALLICON = 0x000000001;
+        private const uint SHGFI_PIDL = 0x000000008;
 
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
@@ -42,20 +41,20 @@ namespace alriZo.Common.FilesInfo
         [DllImport("shell32.dll")]
         private static extern int SHGetSpecialFolderLocation(IntPtr hwndOwner, int nFolder, out IntPtr ppidl);
 
-        [DllImport("user32.dll")]
-        private static extern bool DestroyIcon(IntPtr hIcon);
-
         [DllImport("ole32.dll")]
         private static extern void CoTaskMemFree(IntPtr pv);
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         /// <summary>
-        /// 取得图标
+        /// 获得图标
         /// </summary>
         /// <param name="path">文件、文件夹或驱动器的路径</param>
-        /// <param name="large">T:大图标；F:小图标</param>
-        /// <param name="type">对象类型（“我的电脑”没有路径，按特殊文件夹取得）</param>
-        /// <param name="productType">返回外壳的类型名称</param>
-        /// <returns>图标，取不到时为 null</returns>
+        /// <param name="large">是否大图标</param>
+        /// <param name="type">对象类型，“计算机”不用路径</param>
+        /// <param name="productType">返回系统的类型名称</param>
+        /// <returns>图标，取不到时为null</returns>
         public static ImageSource GetIcon(string path, bool large, FileTypeEnum.FileSystemObjectType type, ref string productType)
         {
             SHFILEINFO info = new SHFILEINFO();
@@ -63,7 +62,8 @@ namespace alriZo.Common.FilesInfo
             if (type == FileTypeEnum.FileSystemObjectType.Computer)
             {
                 IntPtr pidl;
-                if (SHGetSpecialFolderLocation(IntPtr.Zero, (int)Environment.SpecialFolder.MyComputer, out pidl) != 0) return null;
+                if (SHGetSpecialFolderLocation(IntPtr.Zero, (int)Environment.SpecialFolder.MyComputer, out pidl) != 0)
+                    return null;
                 SHGetFileInfo(pidl, 0, ref info, (uint)Marshal.SizeOf(info), flags | SHGFI_PIDL);
                 CoTaskMemFree(pidl);
             }
@@ -71,27 +71,33 @@ namespace alriZo.Common.FilesInfo
             {
                 SHGetFileInfo(path, 0, ref info, (uint)Marshal.SizeOf(info), flags);
             }
-            if (info.hIcon == IntPtr.Zero) return null;
-
+            if (info.hIcon == IntPtr.Zero)
+                return null;
             productType = info.szTypeName;
-            ImageSource icon = Imaging.CreateBitmapSourceFromHIcon(info.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            DestroyIcon(info.hIcon);
-            return icon;
+            try
+            {
+                ImageSource icon = Imaging.CreateBitmapSourceFromHIcon(info.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                icon.Freeze();
+                return icon;
+            }
+            finally
+            {
+                DestroyIcon(info.hIcon);
+            }
         }
 
         /// <summary>
-        /// 取得特殊文件夹（如“我的电脑”）的显示名称
+        /// 获得特殊文件夹的显示名称（如“计算机”）
         /// </summary>
-        /// <param name="folder">特殊文件夹</param>
-        /// <returns>显示名称，取不到时为空字符串</returns>
         public static string GetDisplayName(Environment.SpecialFolder folder)
         {
             IntPtr pidl;
-            if (SHGetSpecialFolderLocation(IntPtr.Zero, (int)folder, out pidl) != 0) return string.Empty;
+            if (SHGetSpecialFolderLocation(IntPtr.Zero, (int)folder, out pidl) != 0)
+                return folder.ToString();
             SHFILEINFO info = new SHFILEINFO();
             SHGetFileInfo(pidl, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_PIDL | SHGFI_DISPLAYNAME);
             CoTaskMemFree(pidl);
-            return info.szDisplayName ?? string.Empty;
+            return info.szDisplayName;
         }
     }
 }
