@@ -61,7 +61,8 @@ namespace alriZo.WindowUI
             else
             {
                 string nodeName = tbName.Text.Trim();
-                if (_node.Nodes[nodeName] != null)
+                // 新建时与子分类比较，重命名时与同级分类比较
+                if ((_addNew ? _node.Nodes : _node.Parent)[nodeName] != null)
                 {
                     spError.Visibility = Visibility.Visible;
                     tbName.SelectAll();
