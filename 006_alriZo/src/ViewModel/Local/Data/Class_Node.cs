@@ -154,24 +154,6 @@ namespace alriZo.ViewModel.Local.Data
         }
         #endregion
 
-        #region 比较
-        /// <summary>
-        /// 节点ID相同且名称相同（不分大小写）的节点视为同一节点
-        /// </summary>
-        public override bool Equals(object obj)
-        {
-            if (obj == null || obj.GetType() != typeof(Class_Node)) return false;
-            Class_Node node = (Class_Node)obj;
-            return (node.NodeID == NodeID)
-                    && (node.NodeName.Equals(NodeName, StringComparison.CurrentCultureIgnoreCase));
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-        #endregion
-
         #region 公开方法
         /// <summary>
         /// 添加产品

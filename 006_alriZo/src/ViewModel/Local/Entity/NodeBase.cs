@@ -79,9 +79,8 @@ namespace alriZo.ViewModel.Local.Entity
         /// <returns></returns>
         public override bool Equals(object obj)
         {
-            // The exact-type check means subclasses of NodeBase never compare equal, even to a
-            // NodeBase with the same ID and name.
-            if (obj == null || obj.GetType() != typeof(NodeBase)) return false;
+            // Only nodes of the same type compare equal.
+            if (obj == null || obj.GetType() != GetType()) return false;
             NodeBase node = (NodeBase)obj;
             // Two nodes are equal when their IDs match and their names match ignoring case under
             // the current culture, so "Math" and "math" with the same ID are equal.
