@@ -1129,9 +1129,9 @@ namespace alriZo.ViewModel.Download
         {
             try
             {
-                //根据资源包ID和版本查找对应的资源包
-                var sBGResourcePack = from BGResourcePackList in Class_BGDLManageObject.MBGResourcePackList where (BGResourcePackList.StrResourcePack_Id == varStrResourcePackId && BGResourcePackList.StrResourcePack_Version == varStrResourcePackVersion) select BGResourcePackList;
-                foreach (Class_BGMResourcePack BGResourcePack in sBGResourcePack)
+                //根据资源包ID和版本查找对应的资源包（重新启动后已完成的资源包只在保存用的列表中）
+                var sBGResourcePack = from BGResourcePackList in Class_BGDLManageObject.MBGResourcePackList.Concat<Class_BGSResourcePack>(Class_BGDLManageObject.SBGResourcePackList) where (BGResourcePackList.StrResourcePack_Id == varStrResourcePackId && BGResourcePackList.StrResourcePack_Version == varStrResourcePackVersion) select BGResourcePackList;
+                foreach (Class_BGSResourcePack BGResourcePack in sBGResourcePack)
                 {
                     varOBGResourcePack.StrResourcePack_Id = BGResourcePack.StrResourcePack_Id;
                     varOBGResourcePack.StrResourcePack_Version = BGResourcePack.StrResourcePack_Version;
