@@ -57,6 +57,8 @@ namespace alriZo
             PBox.Width = n.Width;
             PBox.Width = PBox.Width;
             PBox.Height = PBox.Height;
+            // 只取大小，用完即释放，文件不再被占用
+            n.Dispose();
         }
 
         #region Initialize window
