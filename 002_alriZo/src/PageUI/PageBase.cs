@@ -39,7 +39,7 @@ namespace alriZo.PageUI
         /// <summary>
         /// 资源列表
         /// </summary>
-        protected ListView _listView;
+        private ListView _listView;
 
         private UIListTypeEnum.UIType _uiType;
         private ContentControl _toolBar;

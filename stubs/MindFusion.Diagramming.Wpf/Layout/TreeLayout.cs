@@ -10,13 +10,17 @@ namespace MindFusion.Diagramming.Wpf.Layout
     /// </summary>
     public class TreeLayout
     {
+        /// <summary>相邻两层之间的距离</summary>
+        private const double LevelDistance = 40;
+
+        /// <summary>同层相邻节点之间的距离</summary>
+        private const double NodeDistance = 15;
+
         public TreeLayout()
         {
             Type = TreeLayoutType.Centered;
             Direction = TreeLayoutDirections.LeftToRight;
             LinkType = TreeLayoutLinkType.Straight;
-            LevelDistance = 40;
-            NodeDistance = 15;
         }
 
         /// <summary>树根</summary>
@@ -27,12 +31,6 @@ namespace MindFusion.Diagramming.Wpf.Layout
         public TreeLayoutDirections Direction { get; set; }
 
         public TreeLayoutLinkType LinkType { get; set; }
-
-        /// <summary>相邻两层之间的距离</summary>
-        public double LevelDistance { get; set; }
-
-        /// <summary>同层相邻节点之间的距离</summary>
-        public double NodeDistance { get; set; }
 
         private bool Horizontal
         {
