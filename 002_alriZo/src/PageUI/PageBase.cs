@@ -47,7 +47,7 @@ namespace alriZo.PageUI
         private bool _layoutDone = false;
 
         /// <summary>
-        /// 课程ID与课程根节点ID（专题列表中课程节点的父节点）
+        /// 课程ID与课程节点ID（专题列表的第一级节点，即 SpecialList.Load 按权限刷新的 8001、8011）
         /// </summary>
         private static readonly long[] COURSE_NODE = { 0, 8001, 8011 };
 
@@ -125,7 +125,7 @@ namespace alriZo.PageUI
         }
 
         /// <summary>
-        /// 只显示一门课程（1 思维课程，2 九段星课程）下的课程节点
+        /// 只显示一门课程（1 思维课程，2 九段星课程）的课程节点
         /// </summary>
         /// <param name="nodes">专题列表的节点</param>
         /// <param name="courseID">课程ID</param>
@@ -134,7 +134,7 @@ namespace alriZo.PageUI
             long courseNode = COURSE_NODE[courseID];
             // 视图随列表更新：服务器的课程节点在页面显示后才加入时也按课程筛选
             ListCollectionView view = new ListCollectionView(nodes);
-            view.Filter = node => ((Class_Node)node).ParentID == courseNode;
+            view.Filter = node => ((Class_Node)node).NodeID == courseNode;
             _treeView.ItemsSource = view;
             _listView.ItemsSource = null;
         }
