@@ -26,10 +26,10 @@ namespace alriZo
             InitializePath();
             // 获取当前用户名
             alriZo.Common.UserInfo.UserManager.GetLastLoginUser();
+            // 加载用户资源（同时设定服务地址，1.0 下载任务的转换要用它）
+            alriZo.ViewModel.Local.List.alriZoList.Load();
             // 2.0 对光盘的兼容（升级窗口与下载任务的控件要在界面线程建立）
             if (alriZo.Model.Class_User.Nick != "default" && alriZo.Model.Class_User.UserAuthority != "1") this.Dispatcher.Invoke(new System.Action(JRVERSION));
-            // 加载用户资源
-            alriZo.ViewModel.Local.List.alriZoList.Load();
             // Keeps the loading screen open one more second after loading ends.
             System.Threading.Thread.Sleep(1000);
             // The window belongs to the UI thread, so closing it from this worker thread has to go
