@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using alriZo.Base;
 using alriZo.Common;
 using alriZo.Common.BaseInfo;
@@ -241,37 +238,13 @@ namespace alriZo.Tests
         public void ServiceProbeWantsHtmlAndLoopbackCountsAsConnected()
         {
             Assert.False(BaseNet.RemoteAddressLimit(null));
-            int port = FreePort();
-            Assert.False(BaseNet.RemoteAddressLimit("http://127.0.0.1:" + port + "/alriZo_Service.asmx"));
-
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Thread server = new Thread(() =>
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            using (iYourServer.Server server = new iYourServer.Server(StandInServer.FreePort(), Path.Combine(bin, "data"), Path.Combine(bin, "www")))
             {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        context.Response.ContentType = context.Request.Url.AbsolutePath.EndsWith(".asmx") ? "text/html; charset=utf-8" : "text/plain";
-                        byte[] body = Encoding.UTF8.GetBytes("service");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch { }
-            });
-            server.IsBackground = true;
-            server.Start();
-            try
-            {
-                Assert.True(BaseNet.RemoteAddressLimit("http://127.0.0.1:" + port + "/alriZo_Service.asmx"));
-                Assert.False(BaseNet.RemoteAddressLimit("http://127.0.0.1:" + port + "/update.xml"));
-            }
-            finally
-            {
-                listener.Close();
+                Assert.False(BaseNet.RemoteAddressLimit(server.ServiceUrl));
+                server.Start();
+                Assert.True(BaseNet.RemoteAddressLimit(server.ServiceUrl));
+                Assert.False(BaseNet.RemoteAddressLimit(server.Prefix + "staticback/resource/alriZo/update.xml"));
             }
 
             Run(_dir, () =>
@@ -328,15 +301,6 @@ namespace alriZo.Tests
                 try { _body(); }
                 catch (Exception e) { AppDomain.CurrentDomain.SetData("error", e.ToString()); }
             }
-        }
-
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Xml.Linq;
 using alriZo.Base;
 using alriZo.Common;
 using alriZo.Common.Security;
@@ -155,6 +156,18 @@ namespace alriZo.Tests
                 long[] ids = { 101, 111, 201 };
                 Assert.Equal(WebState.Success, Class_ServiceFunction.ProductGetNewEdition(Class_User.Nick, Class_User.Passwrod, ref ids, new[] { "1.0", "2.0", "1.0" }));
                 Assert.Equal(new long[] { 101 }, ids);
+            }
+        }
+
+        [Fact]
+        public void DownloadReport_ReachesTheServer()
+        {
+            using (StandInServer s = new StandInServer())
+            {
+                // Class_BGDLManage reports a finished pack as "UID,ProID,ProPrice,Edition" with the nick and hash saved with it
+                Assert.Equal(WebState.Success, Class_ServiceFunction.ProductDownloadUpload("teacher", Md5Teacher, new[] { "1001,101,0.00,1.1" }));
+                XElement report = XDocument.Load(Path.Combine(s.Folder, "data", "downloads.xml")).Root.Elements("Download").Single();
+                Assert.Equal("101|1.1", report.Element("ProID").Value + "|" + report.Element("Edition").Value);
             }
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Xml;
 using IUpdateExt;
@@ -26,7 +24,7 @@ namespace alriZo.Tests
         public UpdaterTests()
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory;
-            server = new iYourServer.Server(FreePort(), Path.Combine(bin, "data"), Path.Combine(bin, "www"));
+            server = new iYourServer.Server(StandInServer.FreePort(), Path.Combine(bin, "data"), Path.Combine(bin, "www"));
             server.Start();
             resource = server.Prefix + "staticback/resource/alriZo/";
             UseFolders(root);
@@ -38,15 +36,6 @@ namespace alriZo.Tests
         {
             server.Stop();
             try { Directory.Delete(root, true); } catch { }
-        }
-
-        static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         /// <summary>Data folder and program folder under root; the local update.xml as the main program writes it.</summary>
@@ -90,7 +79,7 @@ namespace alriZo.Tests
         {
             // WinUpdate's constructor catches this and shows ClassPath.errormessage.
             WriteLocal(OldVersion);
-            ClassPath.serverpath = "http://127.0.0.1:" + FreePort() + "/staticback/resource/alriZo/update.xml";
+            ClassPath.serverpath = "http://127.0.0.1:" + StandInServer.FreePort() + "/staticback/resource/alriZo/update.xml";
             Assert.False(new ClassCompare().Need());
             Assert.ThrowsAny<Exception>(() => new ClassUpdate().CheckUpdateClient());
         }
