@@ -6,12 +6,12 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml.Linq;
-using alriZo.Base;
 using alriZo.Common;
 using alriZo.Common.Security;
 using alriZo.Common.UserInfo;
 using alriZo.Model;
 using alriZo.Servers;
+using alriZo.ViewModel.Local.Info;
 using Xunit;
 using WebState = alriZo.Servers.Class_ServiceEnum.WebState;
 
@@ -69,16 +69,6 @@ namespace alriZo.Tests
     {
         static readonly string Md5Teacher = EncrytionUser.GetMD5("123456");
 
-        /// <summary>A table read the way Resource.ParseDataset reads it (BaseXML over a DataSet ArrayOf&lt;T&gt;/&lt;T&gt;).</summary>
-        static List<T> Rows<T>(DataTable table)
-        {
-            DataSet ds = new DataSet("ArrayOf" + typeof(T).Name);
-            DataTable copy = table.Copy();
-            copy.TableName = typeof(T).Name;
-            ds.Tables.Add(copy);
-            return (List<T>)BaseXML.EntityDeserialize<T>(ds);
-        }
-
         [Fact]
         public void OnlineLogin_FillsUserAndSavesIt_RefusesWrongPassword_DefaultNeedsNoCall()
         {
@@ -117,33 +107,35 @@ namespace alriZo.Tests
         }
 
         [Fact]
-        public void CourseAndProductData_ComeAsFiveTablesOfTheModels_WithinTheUsersAuthority()
+        public void CourseAndProductData_ParseIntoResources_WithinTheUsersAuthority()
         {
             using (new StandInServer())
             {
                 Assert.Equal(0, UserManager.Login("teacher", Md5Teacher));
+                // Class_Product.InitialResource (SpecialList, course 8001 for ",3,") and the download queue read them with Resource.ParseDataset
                 DataSet course = null;
                 Assert.Equal(WebState.Success, Class_ServiceFunction.CourseGetByUserID(Class_User.Nick, Class_User.Passwrod, 8001, ref course));
                 Assert.Equal(5, course.Tables.Count);
+                List<Resource> courses = Resource.ParseDataset(course);
                 // 托班 (codes 2,3) and the course's common pack; not 小班 (codes 4,5)
-                Assert.Equal(new long[] { 101, 190 }, Rows<ProModel>(course.Tables[2]).Select(p => p.ProID).OrderBy(i => i));
-                Assert.Contains(Rows<ProNodeModel>(course.Tables[0]), n => n.DDID == 8001 && n.MetaName == "探索课程");
-                Assert.True(Rows<ProModel>(course.Tables[2]).Single(p => p.ProID == 190).IsCommonResource);
+                Assert.Equal(new long[] { 101, 190 }, courses.Select(r => r.ProductData.ProductInfo.ProductID).OrderBy(i => i));
+                Assert.Contains(courses.SelectMany(r => r.ProductNode), n => n.NodeID == 8001 && n.NodeName == "探索课程");
+                Assert.True(courses.Single(r => r.ProductData.ProductInfo.ProductID == 190).ProductData.ProductInfo.IsCommonResource);
 
                 DataSet product = null;
                 Assert.Equal(WebState.Success, Class_ServiceFunction.ProductGetByProID(Class_User.Nick, Class_User.Passwrod, new long[] { 101 }, ref product));
-                ProModel p101 = Rows<ProModel>(product.Tables[2]).Single();
+                Pro_Duct p101 = Resource.ParseDataset(product).Single().ProductData;
+                Pro_Info info = p101.ProductInfo;
                 Assert.Equal(new object[] { "认识颜色", "专题", "1.1", 8002L, 1011, "pack/101/cover.png" },
-                    new object[] { p101.ProName, p101.ProType, p101.Edition, p101.SubjectID, p101.PEdtID, p101.IconLocation });
-                Assert.Equal(190, Rows<ProCommonModel>(product.Tables[1]).Single().ProID);
-                Assert.Equal(new long[] { 0, 10111 }, Rows<ProLevelModel>(product.Tables[3]).Select(l => l.LSID).OrderBy(i => i));
-                List<ProDetailModel> details = Rows<ProDetailModel>(product.Tables[4]);
-                Assert.Equal(3, details.Count);
-                Assert.All(details, d => Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "www", d.DatStoreAdd))));
+                    new object[] { info.ProductName, info.ProductType, info.Edition, info.SubjectID, info.PEdtID, info.IconLocation });
+                Assert.Equal(190, p101.ProCommonID.Single().ProID);
+                Assert.Equal(new long[] { 0, 10111 }, p101.ProductLevel.Select(l => l.LSID).OrderBy(i => i));
+                Assert.Equal(3, p101.ProductDetail.Count);
+                Assert.All(p101.ProductDetail, d => Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "www", d.DatStoreAdd))));
 
                 Assert.Equal(WebState.NoRight, Class_ServiceFunction.ProductGetByProID(Class_User.Nick, Class_User.Passwrod, new long[] { 102 }, ref product));
                 Assert.Equal(WebState.Success, Class_ServiceFunction.CourseGetByUserID(Class_User.Nick, Class_User.Passwrod, 8011, ref course));
-                Assert.Equal(new long[] { 111, 112 }, Rows<ProModel>(course.Tables[2]).Select(p => p.ProID).OrderBy(i => i));
+                Assert.Equal(new long[] { 111, 112 }, Resource.ParseDataset(course).Select(r => r.ProductData.ProductInfo.ProductID).OrderBy(i => i));
             }
         }
 
