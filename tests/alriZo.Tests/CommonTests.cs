@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using alriZo.Base;
 using alriZo.Common;
 using alriZo.Common.BaseInfo;
@@ -22,6 +19,7 @@ namespace alriZo.Tests
     /// 每个测试用自己的临时目录；每一步在新的应用程序域中运行，静态状态（Settings.Current、Paths、
     /// Class_User、UserManager）如同程序重新启动。
     /// </summary>
+    [Collection(EnvironmentCollection.Name)]
     public class CommonTests : IDisposable
     {
         private const string AidePassword = "aide-pass";
@@ -241,37 +239,13 @@ namespace alriZo.Tests
         public void ServiceProbeWantsHtmlAndLoopbackCountsAsConnected()
         {
             Assert.False(BaseNet.RemoteAddressLimit(null));
-            int port = FreePort();
-            Assert.False(BaseNet.RemoteAddressLimit("http://127.0.0.1:" + port + "/alriZo_Service.asmx"));
-
-            HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Thread server = new Thread(() =>
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            using (iYourServer.Server server = new iYourServer.Server(StandInServer.FreePort(), Path.Combine(bin, "data"), Path.Combine(bin, "www")))
             {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        context.Response.ContentType = context.Request.Url.AbsolutePath.EndsWith(".asmx") ? "text/html; charset=utf-8" : "text/plain";
-                        byte[] body = Encoding.UTF8.GetBytes("service");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch { }
-            });
-            server.IsBackground = true;
-            server.Start();
-            try
-            {
-                Assert.True(BaseNet.RemoteAddressLimit("http://127.0.0.1:" + port + "/alriZo_Service.asmx"));
-                Assert.False(BaseNet.RemoteAddressLimit("http://127.0.0.1:" + port + "/update.xml"));
-            }
-            finally
-            {
-                listener.Close();
+                Assert.False(BaseNet.RemoteAddressLimit(server.ServiceUrl));
+                server.Start();
+                Assert.True(BaseNet.RemoteAddressLimit(server.ServiceUrl));
+                Assert.False(BaseNet.RemoteAddressLimit(server.Prefix + "staticback/resource/alriZo/update.xml"));
             }
 
             Run(_dir, () =>
@@ -329,14 +303,14 @@ namespace alriZo.Tests
                 catch (Exception e) { AppDomain.CurrentDomain.SetData("error", e.ToString()); }
             }
         }
+    }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
+    /// <summary>
+    /// 设置 XDG_CONFIG_HOME 是整个进程的事，其他测试类也在设置它：本集合在并行的测试结束后单独运行。
+    /// </summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class EnvironmentCollection
+    {
+        public const string Name = "process environment";
     }
 }
