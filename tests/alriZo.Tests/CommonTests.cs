@@ -12,6 +12,9 @@ using alriZo.Model;
 using alriZo.Servers;
 using Xunit;
 
+// 测试会设置进程的环境变量（XDG_CONFIG_HOME）与程序的静态状态，各测试依次运行
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace alriZo.Tests
 {
     /// <summary>
@@ -19,7 +22,6 @@ namespace alriZo.Tests
     /// 每个测试用自己的临时目录；每一步在新的应用程序域中运行，静态状态（Settings.Current、Paths、
     /// Class_User、UserManager）如同程序重新启动。
     /// </summary>
-    [Collection(EnvironmentCollection.Name)]
     public class CommonTests : IDisposable
     {
         private const string AidePassword = "aide-pass";
@@ -303,14 +305,5 @@ namespace alriZo.Tests
                 catch (Exception e) { AppDomain.CurrentDomain.SetData("error", e.ToString()); }
             }
         }
-    }
-
-    /// <summary>
-    /// 设置 XDG_CONFIG_HOME 是整个进程的事，其他测试类也在设置它：本集合在并行的测试结束后单独运行。
-    /// </summary>
-    [CollectionDefinition(Name, DisableParallelization = true)]
-    public class EnvironmentCollection
-    {
-        public const string Name = "process environment";
     }
 }
