@@ -39,10 +39,10 @@ namespace alriZo.Tests
         [Fact]
         public void SettingsAreCreatedOnFirstRunAndReadBackOnTheNext()
         {
-            string first = Run(_dir, StartProgram);
+            string first = ProgramDomain.Run(_dir, StartProgram);
             Assert.True(File.Exists(Path.Combine(_dir, "alrizo", "Settings.dat")));
             // Encrypt salts at random, so equal stored values mean the second run read the file back.
-            Assert.Equal(first, Run(_dir, StartProgram));
+            Assert.Equal(first, ProgramDomain.Run(_dir, StartProgram));
         }
 
         /// <summary>程序启动：Settings.Current，然后照 WinReLoad.InitializePath 填写 Paths。</summary>
@@ -88,15 +88,15 @@ namespace alriZo.Tests
         [Fact]
         public void OfflineLoginWithAuthorisationFileSetsTheUser()
         {
-            Run(_dir, ExportAuthorisationFile);
-            Run(_dir, LoginAideOffline);
+            ProgramDomain.Run(_dir, ExportAuthorisationFile);
+            ProgramDomain.Run(_dir, LoginAideOffline);
         }
 
         [Fact]
         public void OfflineLoginRefusesWrongPasswordAndBadFiles()
         {
-            Run(_dir, ExportAuthorisationFile);
-            Run(_dir, () =>
+            ProgramDomain.Run(_dir, ExportAuthorisationFile);
+            ProgramDomain.Run(_dir, () =>
             {
                 Paths.UserInfoFile = Path.Combine(Dir, "alriZoUsers.dat");
                 string md5 = EncrytionUser.GetMD5(AidePassword);
@@ -163,9 +163,9 @@ namespace alriZo.Tests
         [Fact]
         public void LastUserIsRestoredAndLogoutFallsBackToDefault()
         {
-            Run(_dir, ExportAuthorisationFile);
-            Run(_dir, LoginAideOffline);
-            Run(_dir, () =>
+            ProgramDomain.Run(_dir, ExportAuthorisationFile);
+            ProgramDomain.Run(_dir, LoginAideOffline);
+            ProgramDomain.Run(_dir, () =>
             {
                 Paths.UserInfoFile = Path.Combine(Dir, "alriZoUsers.dat");
                 Assert.Equal("aide", UserManager.GetLastLoginUser());
@@ -176,7 +176,7 @@ namespace alriZo.Tests
                 Assert.Equal("default", Class_User.Nick);
                 Assert.False(Class_User.IsLogin);
             });
-            Run(_dir, () =>
+            ProgramDomain.Run(_dir, () =>
             {
                 Paths.UserInfoFile = Path.Combine(Dir, "alriZoUsers.dat");
                 Assert.Equal("default", UserManager.GetLastLoginUser());
@@ -250,7 +250,7 @@ namespace alriZo.Tests
                 Assert.False(BaseNet.RemoteAddressLimit(server.Prefix + "staticback/resource/alriZo/update.xml"));
             }
 
-            Run(_dir, () =>
+            ProgramDomain.Run(_dir, () =>
             {
                 Paths.WebServersRemoteAddress = "http://127.0.0.1:1/alriZo_Service.asmx";
                 Assert.True(BaseNet.IsConnect());
@@ -272,38 +272,6 @@ namespace alriZo.Tests
         private static void Return(string value)
         {
             AppDomain.CurrentDomain.SetData("result", value);
-        }
-
-        /// <summary>在新的应用程序域中运行一步（如同程序的一次启动），失败时把异常带回。</summary>
-        private static string Run(string dir, CrossAppDomainDelegate body)
-        {
-            AppDomain domain = AppDomain.CreateDomain("run", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.SetData("dir", dir);
-                domain.DoCallBack(new Runner(body).Run);
-                string error = domain.GetData("error") as string;
-                Assert.True(error == null, error);
-                return domain.GetData("result") as string;
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        [Serializable]
-        private sealed class Runner
-        {
-            private readonly CrossAppDomainDelegate _body;
-
-            public Runner(CrossAppDomainDelegate body) { _body = body; }
-
-            public void Run()
-            {
-                try { _body(); }
-                catch (Exception e) { AppDomain.CurrentDomain.SetData("error", e.ToString()); }
-            }
         }
     }
 }

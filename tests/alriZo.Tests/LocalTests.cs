@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using alriZo.Common;
 using alriZo.Common.BaseInfo;
@@ -512,7 +510,7 @@ namespace alriZo.Tests
             Paths.DataFolder = Settings.Current.DataFolder;
             Paths.filePathTemp = Path.Combine(Dir, "temp");
             Paths.UserInfoFile = Path.Combine(Paths.DataFolder, "alriZoUsers.dat");
-            Paths.WebServersRemoteAddress = "http://127.0.0.1:" + FreePort() + "/alriZo_Service.asmx";
+            Paths.WebServersRemoteAddress = "http://127.0.0.1:" + StandInServer.FreePort() + "/alriZo_Service.asmx";
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             Class_User.Nick = nick;
             if (nick == "default") return;
@@ -610,44 +608,9 @@ namespace alriZo.Tests
                 table.Rows.Add(values.Skip(i).Take(names.Length).ToArray());
         }
 
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
-        /// <summary>在新的应用程序域中运行一步（如同程序的一次启动），失败时把异常带回。</summary>
         private void Run(CrossAppDomainDelegate body)
         {
-            AppDomain domain = AppDomain.CreateDomain("local", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.SetData("dir", _dir);
-                domain.DoCallBack(new Runner(body).Run);
-                string error = domain.GetData("error") as string;
-                Assert.True(error == null, error);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        [Serializable]
-        private sealed class Runner
-        {
-            private readonly CrossAppDomainDelegate _body;
-
-            public Runner(CrossAppDomainDelegate body) { _body = body; }
-
-            public void Run()
-            {
-                try { _body(); }
-                catch (Exception e) { AppDomain.CurrentDomain.SetData("error", e.ToString()); }
-            }
+            ProgramDomain.Run(_dir, body);
         }
     }
 }
