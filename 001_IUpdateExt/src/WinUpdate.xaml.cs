@@ -86,10 +86,10 @@ namespace IUpdateExt
             }
             catch (Exception e)
             {
+                // 窗口显示错误信息与取消按钮（在构造函数中关闭窗口会使启动时的显示失败）
                 SetMessage(ClassPath.errormessage);
                 VisibilityHide();
                 SystemEx.SsysSave(e);
-                Close();
             }
         }
         private bool IsRun()
