@@ -119,7 +119,7 @@ namespace alriZo.Tests
             });
         }
 
-        // ---- 3 搜索 ----
+        // ---- 3 搜索（编辑后的名称与说明） ----
 
         [Fact]
         public void SearchFindsImportedFilesByAWordOfTheirNameOrDescription()
@@ -129,8 +129,13 @@ namespace alriZo.Tests
                 Start("teacher", "");
                 alriZoList.Load();
                 alriZoList.AddResource(new[] { NewFile("春天来了.mp4"), NewFile("春天的花.jpg"), NewFile("秋游.docx") });
-                Class_File autumn = alriZoList.LocalStore.Nodes["全部资源"].Files.First(f => f.ItemName == "秋游.docx");
+                // PageBase.File_Edit：winProductEdit 改综合列表里的项，再写到两个列表并保存
+                Class_File autumn = alriZoList.GeneralList.Nodes["文档"].Files.Single();
+                autumn.ItemName = "秋游-修订.docx";
                 autumn.ItemDescription = "落叶 春天之后";
+                alriZoList.GeneralList.ModifyItem(autumn);
+                alriZoList.LocalStore.ModifyItem(autumn);
+                alriZoList.GeneralList.Save();
                 alriZoList.LocalStore.Save();
             });
             Run(() =>
@@ -138,9 +143,9 @@ namespace alriZo.Tests
                 Start("teacher", "");
                 alriZoList.Load();
                 // PageBase.LocalStore_Search
-                Assert.Equal(new[] { "秋游.docx", "春天的花.jpg", "春天来了.mp4" },
+                Assert.Equal(new[] { "秋游-修订.docx", "春天的花.jpg", "春天来了.mp4" },
                     alriZoList.LocalStore.SearchStore("春天").Select(f => f.ItemName).ToArray());
-                Assert.Equal(new[] { "秋游.docx" }, alriZoList.LocalStore.SearchStore("落叶").Select(f => f.ItemName).ToArray());
+                Assert.Equal(new[] { "秋游-修订.docx" }, alriZoList.LocalStore.SearchStore("修订").Select(f => f.ItemName).ToArray());
                 Assert.Empty(alriZoList.LocalStore.SearchStore("冬天"));
             });
         }

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 using alriZo.Common;
 using alriZo.Common.Enums;
@@ -71,9 +72,11 @@ namespace alriZo.PageUI
             nodeStyle.Setters.Add(new Setter(TreeViewItem.IsExpandedProperty, new Binding("IsExpanded") { Mode = BindingMode.TwoWay }));
             _treeView.ItemContainerStyle = nodeStyle;
             _treeView.SelectedItemChanged += TreeView_SelectedItemChanged;
-            // 自建分类页可以新建、重命名分类
+            // 自建分类页可以新建、重命名分类；专题页可以刷新课程节点
             if (_uiType == UIListTypeEnum.UIType.ListUser)
                 _treeView.ContextMenu = CreateNodeMenu();
+            else if (_uiType == UIListTypeEnum.UIType.Special)
+                _treeView.ContextMenu = CreateRefreshMenu();
 
             _listView = new ListView();
             GridView view = new GridView();
@@ -348,6 +351,29 @@ namespace alriZo.PageUI
                 Class_Node node = _treeView.SelectedItem as Class_Node;
                 add.IsEnabled = node != null && !node.IsShowStore;
                 rename.IsEnabled = node != null && node.CanRename;
+            };
+            return menu;
+        }
+
+        /// <summary>
+        /// 刷新：向服务器重新取所选课程节点的产品，取完后保存专题列表
+        /// </summary>
+        private ContextMenu CreateRefreshMenu()
+        {
+            MenuItem refresh = new MenuItem { Header = "刷新" };
+            refresh.Click += (s, e) =>
+            {
+                alriZoList.SpecialList.RefreshResource(_treeView.SelectedItem as Class_Node);
+                // RefreshResource 在界面线程以 Background 优先级运行，同优先级的保存排在它之后
+                Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => alriZoList.SpecialList.Save()));
+            };
+
+            ContextMenu menu = new ContextMenu();
+            menu.Items.Add(refresh);
+            menu.Opened += (s, e) =>
+            {
+                Class_Node node = _treeView.SelectedItem as Class_Node;
+                refresh.IsEnabled = node != null && node.CanRefresh;
             };
             return menu;
         }

@@ -290,8 +290,14 @@ namespace alriZo.ViewModel.Download
                     System.IO.File.Delete(varODownLoadObject.ResourceChild.StrFile_Path + ".alrizo");
                 }
             }
-            //获取文件对象（已由 Compatible 完成的资源不再下载）
-            if (!varODownLoadObject.ResourceChild.BDownLoad_Finish && Class_BGDLManageObject.OPublicDownLoad.CreateFileStream(varODownLoadObject.ResourceChild.StrFile_Path, ref OWriteStream, ref tmpoldbyte))
+            // 已由 Compatible 完成的资源不再下载
+            if (varODownLoadObject.ResourceChild.BDownLoad_Finish)
+            {
+                varODownLoadObject.ResourceChild.BDownLoading_Status = false;
+                return;
+            }
+            //获取文件对象
+            if (Class_BGDLManageObject.OPublicDownLoad.CreateFileStream(varODownLoadObject.ResourceChild.StrFile_Path, ref OWriteStream, ref tmpoldbyte))
             {
                 varODownLoadObject.OWriteStream = OWriteStream;
                 // Length already on disk, used as the resume offset for the HTTP request.
@@ -437,6 +443,7 @@ namespace alriZo.ViewModel.Download
                     varODownLoadObject.OHWRequest = OHWRequest;
                     if (Class_BGDLManageObject.OPublicDownLoad.CreateHttpWebResponse(varODownLoadObject.ResourceChild.LDownLoad_num, ref LDownLoad_tot_byte, varODownLoadObject.OHWRequest, ref OHWResponse))
                     {
+                        OHWResponse.Close();    // 只需要长度，关闭连接
                         // The total returned for the existing file is taken as fully downloaded.
                         // Its whole size is added to pack progress.
                         varODownLoadObject.ResourceChild.LDownLoad_num = LDownLoad_tot_byte;

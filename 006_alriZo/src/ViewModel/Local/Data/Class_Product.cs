@@ -316,6 +316,7 @@ namespace alriZo.ViewModel.Local.Data
             Class_File file = rootNode.Files[item.ItemID];
             if (file != null)
             {
+                file.ItemName = item.ItemName;
                 file.ItemSeason = item.ItemSeason;
                 file.ItemClass = item.ItemClass;
                 file.ItemDescription = item.ItemDescription;
