@@ -238,7 +238,7 @@ namespace alriZo.Tests
         }
 
         [Fact]
-        public void ServiceProbeWantsHtmlAndLoopbackCountsAsConnected()
+        public void ServiceProbeWantsHtml()
         {
             Assert.False(BaseNet.RemoteAddressLimit(null));
             string bin = AppDomain.CurrentDomain.BaseDirectory;
@@ -249,12 +249,6 @@ namespace alriZo.Tests
                 Assert.True(BaseNet.RemoteAddressLimit(server.ServiceUrl));
                 Assert.False(BaseNet.RemoteAddressLimit(server.Prefix + "staticback/resource/alriZo/update.xml"));
             }
-
-            ProgramDomain.Run(_dir, () =>
-            {
-                Paths.WebServersRemoteAddress = "http://127.0.0.1:1/alriZo_Service.asmx";
-                Assert.True(BaseNet.IsConnect());
-            });
         }
 
         // ---- 运行方式 ----

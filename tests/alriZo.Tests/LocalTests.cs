@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using alriZo.Base;
 using alriZo.Common;
 using alriZo.Common.BaseInfo;
 using alriZo.Common.Enums;
@@ -354,8 +355,11 @@ namespace alriZo.Tests
                 File.WriteAllText(Path.Combine(Dir, "颜色歌.txt"), "红黄蓝");
                 string lesson = Path.Combine(edition, "第一课", "颜色歌.txt.alrizo");
                 EncrytionFile.EncryptFile(Path.Combine(Dir, "颜色歌.txt"), lesson, Class_User.UserKey);
-                // 随程序安装的模板列表
-                Template(Path.Combine(Paths.DataFolder, "SpecialList_2.0.dat"));
+                // 没有模板列表时 ZipFolder 用 CreateDAT.ExeDATX 向服务（替身）取模板账号的产品生成
+                string bin = AppDomain.CurrentDomain.BaseDirectory;
+                iYourServer.Server server = new iYourServer.Server(StandInServer.FreePort(), Path.Combine(bin, "data"), Path.Combine(bin, "www"));
+                server.Start();
+                Paths.WebServersRemoteAddress = server.ServiceUrl;
 
                 // winProductExport：课程下的产品，选中的用户写进授权文件，每组一个包
                 Class_Node course = alriZoList.SpecialList.Nodes["探索课程"];
@@ -369,6 +373,10 @@ namespace alriZo.Tests
                     ZipFolder.ZipFile(new List<FileInfo> { new FileInfo(info.ItemName) },
                         Paths.DataFolder + "\\" + Class_User.Nick + "\\专题\\", output + "\\" + unit + ".zip");
                 }
+                server.Stop();
+                Class_NodeList template = (Class_NodeList)BaseXML.BinaryDeserialize(Path.Combine(Paths.DataFolder, "SpecialList_2.0.dat"));
+                Assert.Equal(new[] { "探索课程/托班/认识颜色", "探索课程/小班/小手拍拍", "主题课程/中班/春天来了" },
+                    template.SelectMany(c => c.Nodes.SelectMany(g => g.Folders.Select(f => c.NodeName + "/" + g.NodeName + "/" + f.ItemName))).ToArray());
 
                 using (ZipFile zip = new ZipFile(Path.Combine(output, "大班上学期.zip")))
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using alriZo.Common;
 using alriZo.Common.BaseInfo;
@@ -58,9 +59,11 @@ namespace alriZo.Tests
         /// </summary>
         private string Start(string updateServerPath)
         {
+            // 程序的 alriZo.exe.config，升级服务器地址指向替身
             string config = Path.Combine(_dir, "alriZo.exe.config");
-            new XDocument(new XElement("configuration", new XElement("appSettings",
-                new XElement("add", new XAttribute("key", "UpdateServerPath"), new XAttribute("value", updateServerPath))))).Save(config);
+            XDocument program = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "alriZo.exe.config"));
+            program.Descendants("add").Single(a => (string)a.Attribute("key") == "UpdateServerPath").SetAttributeValue("value", updateServerPath);
+            program.Save(config);
             AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
             setup.ConfigurationFile = config;
             // 与程序相同，BaseDirectory 以分隔符结尾（Class_UpVer 直接在其后接文件名）

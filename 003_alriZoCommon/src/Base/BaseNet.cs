@@ -10,19 +10,13 @@ namespace alriZo.Base
     public static class BaseNet
     {
         /// <summary>
-        /// 是否连接网络（服务地址在本机时视为已连接）
+        /// 是否连接网络
         /// </summary>
         /// <returns>T:连接；F:未连接</returns>
         public static bool IsConnect()
         {
             try
             {
-                Uri uri;
-                string url = alriZo.Common.Paths.WebServersRemoteAddress;
-                if (!string.IsNullOrEmpty(url) && Uri.TryCreate(url.Trim(), UriKind.Absolute, out uri) && uri.IsLoopback)
-                {
-                    return true;
-                }
                 return NetworkInterface.GetIsNetworkAvailable();
             }
             catch

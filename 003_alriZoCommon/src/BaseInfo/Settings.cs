@@ -102,9 +102,9 @@ namespace alriZo.Common.BaseInfo
             // Plain concatenation works only because BaseDirectory ends with a separator.
             _UserEmpowerFile = System.AppDomain.CurrentDomain.BaseDirectory + "授权文件.alrizo";
             _filePathTemp = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "alrizo");
-            // These store whatever Encrypt returns, not the readable address.
-            _WebStorePath = alriZo.Common.Security.EncrytionProfile.Encrypt("http://www.shop.example/shop/shopindex.html");
-            _WebServersPath = alriZo.Common.Security.EncrytionProfile.Encrypt("http://203.0.113.46:8888/alriZo_Service.asmx");
+            // These store whatever Encrypt returns, not the readable address; the addresses come from the program's App.config.
+            _WebStorePath = alriZo.Common.Security.EncrytionProfile.Encrypt(System.Configuration.ConfigurationManager.AppSettings["WebStorePath"]);
+            _WebServersPath = alriZo.Common.Security.EncrytionProfile.Encrypt(System.Configuration.ConfigurationManager.AppSettings["WebServersPath"]);
         }
 
         /// <summary>
