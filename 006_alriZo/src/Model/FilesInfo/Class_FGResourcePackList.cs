@@ -40,7 +40,7 @@ namespace alriZo.Model.FilesInfo
         public string StrResourcePack_Id
         {
             get { return strResourcePack_Id; }
-            set { strResourcePack_Id = value; OnPropertyChanged("StrResource_Id"); }
+            set { strResourcePack_Id = value; OnPropertyChanged("StrResourcePack_Id"); }
         }
         /// <summary>
         /// 资源包版本号
@@ -48,7 +48,7 @@ namespace alriZo.Model.FilesInfo
         public string StrResourcePack_Version
         {
             get { return strResourcePack_Version; }
-            set { strResourcePack_Version = value; OnPropertyChanged("StrResourcePackVersion"); }
+            set { strResourcePack_Version = value; OnPropertyChanged("StrResourcePack_Version"); }
         }
         /// <summary>
         /// 资源小图标
@@ -78,7 +78,7 @@ namespace alriZo.Model.FilesInfo
                         )
                     );
                 strResourcePack_IcoPath = value;
-                OnPropertyChanged("StrResource_IcoPath");
+                OnPropertyChanged("StrResourcePack_IcoPath");
             }
         }
         /// <summary>
@@ -101,7 +101,7 @@ namespace alriZo.Model.FilesInfo
             get { return strResourcePack_Name; }
             set
             {
-                strResourcePack_Name = value; OnPropertyChanged("StrResource_Name");
+                strResourcePack_Name = value; OnPropertyChanged("StrResourcePack_Name");
             }
         }
         /// <summary>
@@ -112,7 +112,7 @@ namespace alriZo.Model.FilesInfo
             get { return strResourcePack_Type; }
             set
             {
-                strResourcePack_Type = value; OnPropertyChanged("StrResource_Type");
+                strResourcePack_Type = value; OnPropertyChanged("StrResourcePack_Type");
             }
         }
         /// <summary>
@@ -123,7 +123,7 @@ namespace alriZo.Model.FilesInfo
             get { return strResourcePack_ClassType; }
             set
             {
-                strResourcePack_ClassType = value; OnPropertyChanged("StrResource_ClassType");
+                strResourcePack_ClassType = value; OnPropertyChanged("StrResourcePack_ClassType");
             }
         }
         /// <summary>
@@ -132,7 +132,7 @@ namespace alriZo.Model.FilesInfo
         public string StrResourcePack_Size
         {
             get { return strResourcePack_Size; }
-            set { strResourcePack_Size = value; OnPropertyChanged("StrResource_Size"); }
+            set { strResourcePack_Size = value; OnPropertyChanged("StrResourcePack_Size"); }
         }
         #region INotifyPropertyChanged成员
         public void OnPropertyChanged(string property)
