@@ -55,7 +55,6 @@ namespace alriZo.ViewModel.Download
 					this.ListDownLoadResourceRecord = (xmlSerializer.Deserialize(fileStream) as List<Class_DownLoadResourceRecord>);
 					fileStream.Close();
 				}
-				this.CleanResourcePackData();
 			}
 			catch (Exception exception)
 			{
@@ -139,6 +138,8 @@ namespace alriZo.ViewModel.Download
 						}, ref list3, ref list4);
 					}
 				}
+				// 旧记录全部转换后才删除旧记录文件
+				this.CleanResourcePackData();
 			}
 			catch (Exception)
 			{
