@@ -24,13 +24,14 @@ namespace alriZo.ViewModel.Download
         public string StrLastErorr = "";   //记录最好一次产生的错误
 
         /// <summary>
+        /// 出错的资源包ID（每个出错的资源包都记下，轮询不再处理它）
         /// 记录该标志的情况有两种
         /// 1、目录结构的创建是用文件唯一标示来读取的如果读取失败则记录该标致。
         /// 2、在创建目录的过程中如果是资源包的时候如果创建失败则记录该标致
         /// 3、在创建目录的过程中如果是Ico文件的时候如果创建失败则记录该标致;
         /// 4、创建目录完毕的时候要将该标记重置为0;
         /// </summary>
-        private long LDownLoadExceptionResourceId = 0;
+        private List<long> ListDownLoadExceptionResourceId = new List<long>();
 
         /// <summary>
         /// 主消息退出标志
@@ -108,19 +109,17 @@ namespace alriZo.ViewModel.Download
         /// </summary>
         private void RollPolingtask()
         {
-            // Repeats until a pass finds no pack left to build. A pack that failed with an
-            // exception is skipped on later passes because its id is stored in
-            // LDownLoadExceptionResourceId. A pack that failed without an exception keeps being
-            // retried.
+            // Repeats until a pass finds no pack left to build. A pack that failed is skipped on
+            // later passes because its id is stored in ListDownLoadExceptionResourceId.
             while (true)
             {
                 var objResourceSourceData = from ResourceSourceData in Class_BGDLManageObject.ListBGResourcePackSourceData
-                                            where ResourceSourceData.LResourcePackId != LDownLoadExceptionResourceId //不能是上次失败的下载包
+                                            where !ListDownLoadExceptionResourceId.Contains(ResourceSourceData.LResourcePackId) //不能是失败过的下载包
                                             && ResourceSourceData.LResourcePackId != 0
                                             && ResourceSourceData.ProductData != null
                                             select ResourceSourceData;
                 // The end condition uses the same three filters as the loop below, so the loop
-                // ends only when every entry is done or is the last one that threw.
+                // ends only when every entry is done or has failed.
                 if (objResourceSourceData.Count() == 0)
                 {  //如果所有的包都创建完毕以后就激活三个子线程
                     Class_BGDLManageObject.OBGDLResourcePackCauseIco.WorkingStart();
@@ -133,7 +132,7 @@ namespace alriZo.ViewModel.Download
                 // but are skipped.
                 for (int i = 0; i < Class_BGDLManageObject.ListBGResourcePackSourceData.Count(); i++)
                 {
-                    if (Class_BGDLManageObject.ListBGResourcePackSourceData[i].LResourcePackId == LDownLoadExceptionResourceId
+                    if (ListDownLoadExceptionResourceId.Contains(Class_BGDLManageObject.ListBGResourcePackSourceData[i].LResourcePackId)
                         || Class_BGDLManageObject.ListBGResourcePackSourceData[i].LResourcePackId == 0
                         || Class_BGDLManageObject.ListBGResourcePackSourceData[i].ProductData == null) continue;
 
@@ -167,10 +166,20 @@ namespace alriZo.ViewModel.Download
         /// <returns></returns>
         private bool ManageDownLoadData(Class_BGResourcePackSourceData varODownLoadSourceData_Resource)
         {
-            // Any exception here stores this pack's id so the polling loop skips the pack from
-            // then on. Only the most recent failing id is kept.
+            // A failure here (false or an exception) stores this pack's id so the polling loop
+            // skips the pack from then on, and puts back the product data as it came from the
+            // server: the steps below rewrite its icon, level picture and file addresses to local
+            // paths, and a later run retries the pack from the saved entry.
+            Local.Info.Pro_Duct objSourceProductData = null;
             try
             {
+                using (MemoryStream vMemoryStream = new MemoryStream())
+                {
+                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter vBinaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    vBinaryFormatter.Serialize(vMemoryStream, varODownLoadSourceData_Resource.ProductData);
+                    vMemoryStream.Position = 0;
+                    objSourceProductData = (Local.Info.Pro_Duct)vBinaryFormatter.Deserialize(vMemoryStream);
+                }
                 Local.Info.Resource objInsert_Resource = new Local.Info.Resource();  //加载本地数据
                 objInsert_Resource.ProductNode = varODownLoadSourceData_Resource.ProductNode;
                 objInsert_Resource.ProductData = varODownLoadSourceData_Resource.ProductData;
@@ -184,7 +193,12 @@ namespace alriZo.ViewModel.Download
                 alriZo.Model.FilesInfo.Class_BGResourceChildList OBGResourceChildList = new alriZo.Model.FilesInfo.Class_BGResourceChildList();//用于存放DownLoadResource.DownLoad
                 int iAlreadyDownLoadnum = 0;
                 long lResourcePackSize = 0; //WEB-XML上的文件总大小
-                if (!this.CreateResourceDirectory(ref varODownLoadSourceData_Resource, ref OBGResourceChildList, ref lResourcePackSize, ref iAlreadyDownLoadnum)) { return false; }
+                if (!this.CreateResourceDirectory(ref varODownLoadSourceData_Resource, ref OBGResourceChildList, ref lResourcePackSize, ref iAlreadyDownLoadnum))
+                {
+                    ListDownLoadExceptionResourceId.Add(varODownLoadSourceData_Resource.LResourcePackId); //记录下出错的资源包
+                    varODownLoadSourceData_Resource.ProductData = objSourceProductData;
+                    return false;
+                }
 
                 varODownLoadSourceData_Resource.ProductDownLoadInfoData.IResourceNum = 0;
                 // Files that already match a local path are left out of the total. For example, 10
@@ -233,7 +247,8 @@ namespace alriZo.ViewModel.Download
             }
             catch (Exception ex)
             {
-                LDownLoadExceptionResourceId = varODownLoadSourceData_Resource.LResourcePackId; //记录下最后一次出错的信息
+                ListDownLoadExceptionResourceId.Add(varODownLoadSourceData_Resource.LResourcePackId); //记录下出错的资源包
+                if (objSourceProductData != null) varODownLoadSourceData_Resource.ProductData = objSourceProductData;
                 StrLastErorr =  ex.ToString();
                 return false;
             }
