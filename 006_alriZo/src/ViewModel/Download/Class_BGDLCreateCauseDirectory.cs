@@ -305,10 +305,10 @@ namespace alriZo.ViewModel.Download
                     {
                         string strPath = strpath;
                         string strDirectoryPath = "";
-                        // Collects the level's ancestor names as "child,parent,...,". An empty
-                        // result means the level has no matching parent entry, so its own name is
-                        // used.
-                        if (!RecursionDirectory(varODownLoadSourceData_Resource.ProductData.ProductLevel, varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LSID, ref strDirectoryPath)) return false;
+                        // Collects the level's own name and its ancestor names as
+                        // "level,parent,...,". An empty result means the level's id was not found,
+                        // so its own name is used.
+                        if (!RecursionDirectory(varODownLoadSourceData_Resource.ProductData.ProductLevel, varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LevelID, ref strDirectoryPath)) return false;
                         if (strDirectoryPath.Length > 0)
                         {
                             // Drops the trailing comma and walks the names in reverse, so folders
