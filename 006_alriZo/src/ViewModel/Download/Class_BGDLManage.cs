@@ -398,14 +398,15 @@ namespace alriZo.ViewModel.Download
                 var vSBGResourcePackDLRecord = from BGResourcePackDLRecord in Class_BGDLManageObject.ListBGResourcePackDLRecord where (BGResourcePackDLRecord.BResourcePackStatus == false) select BGResourcePackDLRecord;
                 foreach (Class_BGResourcePackDLRecord ResourceRecord in vSBGResourcePackDLRecord)
                 {
+                    //数据文件已在完成时删除
                     if (!File.Exists(ResourceRecord.StrResourcePackXmlPath))
                     {
                         ResourceRecord.BResourcePackStatus = true;
-                        Class_BGResourcePackSourceData vODownLoadSourceData_Resource = new Class_BGResourcePackSourceData();
-                        ReadResourcePackData(ResourceRecord.StrResourcePackXmlPath, ref vODownLoadSourceData_Resource);
-                        BackFillDataBase(vODownLoadSourceData_Resource, ResourceRecord.StrResourcePackXmlPath);
                         continue;
                     }
+                    Class_BGResourcePackSourceData vODownLoadSourceData_Resource = new Class_BGResourcePackSourceData();
+                    ReadResourcePackData(ResourceRecord.StrResourcePackXmlPath, ref vODownLoadSourceData_Resource);
+                    BackFillDataBase(vODownLoadSourceData_Resource, ResourceRecord.StrResourcePackXmlPath);
                 }
             }
             catch (Exception error)
@@ -567,6 +568,7 @@ namespace alriZo.ViewModel.Download
                                     File.Delete(varSXmlFilePath);
                                     break;
                                 }
+                                Thread.Sleep(200);  //文件被占用，稍后再试
                             }
                             else
                                 break;
@@ -597,11 +599,14 @@ namespace alriZo.ViewModel.Download
                                     //删除源文件
                                     while (true)
                                     {
+                                        if (!File.Exists(varSXmlFilePath))
+                                            break;
                                         if (!ExistsFileRun(varSXmlFilePath))
                                         {
                                             File.Delete(varSXmlFilePath);
                                             break;
                                         }
+                                        Thread.Sleep(200);  //文件被占用，稍后再试
                                     }
                                 }
                                 //添加远程资源视图
