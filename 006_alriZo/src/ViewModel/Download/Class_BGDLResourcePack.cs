@@ -44,6 +44,7 @@ namespace alriZo.ViewModel.Download
                 // when nothing matches, so with positive IDs each one is added only once.
                 List<long> L1 = new List<long>();
                 //	1. 搜索已存在的资源,不存在的添加到Listright
+                LListNotHaveProductID.Clear();  // 只留本次的ID，不把上次调用的ID再发给服务
                 if (!IsDownLoadResouce(varLProductIDs, ref LListNotHaveProductID, ref varLListHaveProductID))
                     return false;
                 DataSet dataset = new DataSet();
