@@ -18,7 +18,10 @@ namespace alriZo.ViewModel.Download
 
         private Thread ThrRollPolingtask = null;
         private int ISleepTime = 0;
-        private string StrDownLoadExceptionUrl = "";
+        /// <summary>
+        /// 下载失败的图标地址（每个失败的地址都记下，轮询不再下载它）
+        /// </summary>
+        private List<string> ListDownLoadExceptionUrl = new List<string>();
 
         public Class_BGDLResourcePackCauseIco()
         {
@@ -66,8 +69,8 @@ namespace alriZo.ViewModel.Download
         }
 
         /// <summary>
-        /// Repeats passes over the icon list until no unfinished icon is left apart from the one
-        /// whose download last failed.
+        /// Repeats passes over the icon list until no unfinished icon is left apart from those
+        /// whose download failed.
         /// </summary>
         private void RollPolingtask()
         {
@@ -78,9 +81,9 @@ namespace alriZo.ViewModel.Download
 
                 lock (Class_BGDLManageObject.ListBGResourcePackIco)
                 {
-                    // The URL that last failed is skipped here, so a single bad icon cannot keep
-                    // the loop going forever.
-                    query = (from DownLoadIcoSouceData in Class_BGDLManageObject.ListBGResourcePackIco where DownLoadIcoSouceData.StrIcoSourcePath != StrDownLoadExceptionUrl && DownLoadIcoSouceData.BFinish == false select DownLoadIcoSouceData);
+                    // The URLs that failed are skipped here, so bad icons cannot keep the loop
+                    // going forever.
+                    query = (from DownLoadIcoSouceData in Class_BGDLManageObject.ListBGResourcePackIco where !ListDownLoadExceptionUrl.Contains(DownLoadIcoSouceData.StrIcoSourcePath) && DownLoadIcoSouceData.BFinish == false select DownLoadIcoSouceData);
                     if (query.Count() == 0)
                     {
                         BwhileRun = false;
@@ -95,7 +98,7 @@ namespace alriZo.ViewModel.Download
                     ThrRollPolingtask.Join(ISleepTime);
                     ISleepTime = 0;
 
-                    if (StrDownLoadExceptionUrl != Class_BGDLManageObject.ListBGResourcePackIco[IRow].StrIcoSourcePath && Class_BGDLManageObject.ListBGResourcePackIco[IRow].BFinish == false)
+                    if (!ListDownLoadExceptionUrl.Contains(Class_BGDLManageObject.ListBGResourcePackIco[IRow].StrIcoSourcePath) && Class_BGDLManageObject.ListBGResourcePackIco[IRow].BFinish == false)
                     {
                         if (IcoDownload(Class_BGDLManageObject.ListBGResourcePackIco[IRow].StrIcoSourcePath, Class_BGDLManageObject.ListBGResourcePackIco[IRow].StrIcoCausePath))
                             Class_BGDLManageObject.ListBGResourcePackIco[IRow].BFinish = true;
@@ -119,7 +122,7 @@ namespace alriZo.ViewModel.Download
         private bool IcoDownload(String varSUrl, String varSIcoPath)
         {
             bool BresultIcoDownload = false;
-            StrDownLoadExceptionUrl = varSUrl;
+            ListDownLoadExceptionUrl.Add(varSUrl);
 
             System.Net.HttpWebRequest HWRcreate = null;
             System.Net.HttpWebResponse HWRresponse = null;
@@ -134,7 +137,7 @@ namespace alriZo.ViewModel.Download
                     { 
                         if (Class_BGDLManageObject.OPublicDownLoad.WriteFile(STMwriter, HWRresponse))
                         {
-                            StrDownLoadExceptionUrl = "";
+                            ListDownLoadExceptionUrl.Remove(varSUrl);
                             BresultIcoDownload = true;
                         }
                     }
