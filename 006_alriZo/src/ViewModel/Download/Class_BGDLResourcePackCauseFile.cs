@@ -125,8 +125,12 @@ namespace alriZo.ViewModel.Download
                         var ResourceList = Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList.Where(
                             DownLoadIcoSouceData =>
                                 DownLoadIcoSouceData.BDownLoading_Status);
-                        if (ResourceList.Count() == 0)
-                            break;
+                        try
+                        {
+                            if (ResourceList.Count() == 0)
+                                break;
+                        }
+                        catch (InvalidOperationException) { }  // 轮询线程正移除并重新加入子项，再查一次
                     }
                 }
             }
@@ -203,17 +207,21 @@ namespace alriZo.ViewModel.Download
                         DResourcePack.StrResourcePackDL_Status = "下载中...";
                         Class_BGDLManageObject.MBGResourcePackList[i].BResourcePackDLing_Status = true;
 
-                        // 资源包中的资源包子项轮询，每次处理第0个资源项
+                        // 资源包中的资源包子项轮询，每次处理跳过的资源项之后的第一个资源项（处理过的资源项移到最后）
+                        int i_skip = 0;
                         for (int i_child = 0; i_child < Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList.Count(); i_child++)
                         {
                             // 当前下载状态或者未下载状态，并且异常次数没有超过3次才下载，否则让下一个资源项下载
-                            if (Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[0].BDownLoad_Finish ||
-                                !Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[0].BDownLoad_Status ||
-                                 Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[0].IExceptionNum == 3)
+                            if (Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[i_skip].BDownLoad_Finish ||
+                                !Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[i_skip].BDownLoad_Status ||
+                                 Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[i_skip].IExceptionNum == 3)
+                            {
+                                i_skip++;
                                 continue;
+                            }
 
                             Class_DownLoadObject ODownLoadObject = new Class_DownLoadObject();
-                            ODownLoadObject.ResourceChild = Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[0];
+                            ODownLoadObject.ResourceChild = Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList[i_skip];
                             this.DownLoadStart(DResourcePack, Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List, ODownLoadObject);
                         }
                         // 处理资源包异常次数超限制的资源项 和 当前资源包下载完成的资源项
