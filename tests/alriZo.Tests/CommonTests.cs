@@ -43,6 +43,28 @@ namespace alriZo.Tests
             Assert.True(File.Exists(Path.Combine(_dir, "alrizo", "Settings.dat")));
             // Encrypt salts at random, so equal stored values mean the second run read the file back.
             Assert.Equal(first, ProgramDomain.Run(_dir, StartProgram));
+            // PathManager shares Settings.dat: holding a Settings, or broken, it gives CoreManager its defaults.
+            ProgramDomain.Run(_dir, StartCore);
+            string broken = Path.Combine(_dir, "broken");
+            Directory.CreateDirectory(Path.Combine(broken, "alrizo"));
+            File.WriteAllText(Path.Combine(broken, "alrizo", "Settings.dat"), "broken");
+            ProgramDomain.Run(broken, StartCore);
+        }
+
+        /// <summary>CoreManager.Initialize 读 PathManager 的路径。</summary>
+        private static void StartCore()
+        {
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Dir);
+            try
+            {
+                CoreManager.Initialize();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            }
+            Assert.Equal(Path.Combine(Dir, "alriZo", "alriZoUsers.dat"), CoreManager.userinfoPath);
         }
 
         /// <summary>程序启动：Settings.Current，然后照 WinReLoad.InitializePath 填写 Paths。</summary>
@@ -245,8 +267,12 @@ namespace alriZo.Tests
             using (iYourServer.Server server = new iYourServer.Server(StandInServer.FreePort(), Path.Combine(bin, "data"), Path.Combine(bin, "www")))
             {
                 Assert.False(BaseNet.RemoteAddressLimit(server.ServiceUrl));
+                Assert.False(CoreManager.RemoteAddressLimit(server.ServiceUrl));
                 server.Start();
                 Assert.True(BaseNet.RemoteAddressLimit(server.ServiceUrl));
+                // Each answer is closed, so the connections to one server do not run out.
+                for (int i = 0; i < 3; i++)
+                    Assert.True(CoreManager.RemoteAddressLimit(server.ServiceUrl));
                 Assert.False(BaseNet.RemoteAddressLimit(server.Prefix + "staticback/resource/alriZo/update.xml"));
             }
         }

@@ -186,14 +186,23 @@ namespace alriZo.Common.BaseInfo
         /// </summary>
         public static bool RemoteAddressLimit(string ServersAdd)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(ServersAdd);
-            request.Method = "GET";
-            request.Timeout = 5000;
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            if ((response.StatusCode == HttpStatusCode.OK) && (response.ContentType.Substring(0, 9) == "text/html"))
-                return true;
-            else
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(ServersAdd);
+                request.Method = "GET";
+                request.Timeout = 5000;
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    if ((response.StatusCode == HttpStatusCode.OK) && (response.ContentType.Substring(0, 9) == "text/html"))
+                        return true;
+                    else
+                        return false;
+                }
+            }
+            catch
+            {
                 return false;
+            }
         }
     }
 }

@@ -118,7 +118,7 @@ namespace alriZo.Common.BaseInfo
         /// <summary>
         /// 从硬盘中载入设置类。
         /// </summary>
-        /// <returns>载入的设置；文件不存在时返回新建并保存的默认实例。</returns>
+        /// <returns>载入的设置；文件不存在时返回新建并保存的默认实例；文件无法读出或不是此类时返回默认实例（不保存）。</returns>
         static PathManager Load()
         {
             PathManager s = null;
@@ -127,12 +127,19 @@ namespace alriZo.Common.BaseInfo
             var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "alrizo" + Path.DirectorySeparatorChar + "Settings.dat");
             if (File.Exists(path))
             {
-                // Unlike Settings.Load, this has no catch, so a locked or unreadable file makes
-                // the type fail to initialize. A file holding another type, such as a Settings,
-                // leaves s null and Current null.
-                using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
+                // A file that holds another type (such as a Settings), or that cannot be opened or
+                // deserialized, gives defaults. Nothing is written back, so the Settings in the
+                // shared file is kept.
+                try
                 {
-                    s = _binaryFormatter.Deserialize(stream) as PathManager;
+                    using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None))
+                    {
+                        s = _binaryFormatter.Deserialize(stream) as PathManager ?? new PathManager();
+                    }
+                }
+                catch
+                {
+                    s = new PathManager();
                 }
             }
             else
