@@ -38,7 +38,7 @@ namespace alriZo.Common.UserInfo
                     for (int num = 0; num < strArray2.Length - 1; num++)
                     {
                         strArray = strArray2[num].Split(new char[] { '|' });
-                        if (strArray.Length < 5)
+                        if (strArray.Length < 7)
                         {
                             return null;
                         }
@@ -268,7 +268,7 @@ namespace alriZo.Common.UserInfo
             for (int num = 0; num < strArray2.Length - 1; num++)
             {
                 strArray = strArray2[num].Split(new char[] { '|' });
-                if (strArray.Length < 5)
+                if (strArray.Length < 7)
                 {
                     File.Delete(Paths.UserInfoFile);
                     return null;
