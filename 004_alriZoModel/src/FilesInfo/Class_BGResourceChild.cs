@@ -252,9 +252,11 @@ namespace alriZo.Model.FilesInfo
         /// <param name="property"></param>
         private void OnPropertyChanged(string property)
         {
-            // With no subscribers, a change is stored without any notification.
-            if (e != null)
-                e(this, new PropertyChangedEventArgs(property));
+            // With no subscribers, a change is stored without any notification. The local copy
+            // keeps a concurrent unsubscribe from breaking the call.
+            PropertyChangedEventHandler h = e;
+            if (h != null)
+                h(this, new PropertyChangedEventArgs(property));
         }
 
         public event PropertyChangedEventHandler PropertyChanged
