@@ -71,7 +71,8 @@ namespace IUpdateExt
             }
             catch
             {
-                return null;
+                // 服务器文件无法读出或格式不对时，原异常交给调用者（WinUpdate 记录并显示错误）
+                throw;
             }
         }
         //得到升级包URL
