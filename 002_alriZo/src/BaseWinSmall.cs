@@ -63,7 +63,7 @@ namespace alriZo
                     {
                         this.WindowState = WindowState.Maximized;
 
-                        Uri uriImgMax = new Uri("pack://application:,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute);
+                        Uri uriImgMax = new Uri("pack://application:,,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute);
                         System.Windows.Media.Imaging.BitmapImage img = new System.Windows.Media.Imaging.BitmapImage(uriImgMax);
                         System.Windows.Media.ImageBrush imgbrush = new System.Windows.Media.ImageBrush(img);
                         imgbrush.Stretch = System.Windows.Media.Stretch.None;
@@ -73,7 +73,7 @@ namespace alriZo
                     else
                     {
                         this.WindowState = WindowState.Normal;
-                        System.Uri uriImgNor = new Uri("pack://application:,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute);
+                        System.Uri uriImgNor = new Uri("pack://application:,,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute);
                         System.Windows.Media.Imaging.BitmapImage img = new System.Windows.Media.Imaging.BitmapImage(uriImgNor);
                         System.Windows.Media.ImageBrush imgbrush = new System.Windows.Media.ImageBrush(img);
                         imgbrush.Stretch = System.Windows.Media.Stretch.None;

@@ -645,7 +645,7 @@ namespace alriZo
                 this.Width = rc.Width;
                 this.Height = rc.Height;
 
-                Uri MaxUri = new Uri("pack://application:,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute);
+                Uri MaxUri = new Uri("pack://application:,,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute);
                 BitmapImage MaxIcon = new BitmapImage(MaxUri);
                 Maxbtn.Background = new ImageBrush(MaxIcon);
 
@@ -655,7 +655,7 @@ namespace alriZo
             {
                 WindowState = WindowState.Normal;
                 WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                Uri MaxUri = new Uri("pack://application:,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute);
+                Uri MaxUri = new Uri("pack://application:,,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute);
                 BitmapImage MaxIcon = new BitmapImage(MaxUri);
                 Maxbtn.Background = new ImageBrush(MaxIcon);
 
@@ -684,7 +684,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource0"
             };
-            TabItem1.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource1.png", UriKind.Absolute)));
+            TabItem1.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource1.png", UriKind.Absolute)));
             TabItem1.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
 
             TabItem TabItem2 = new TabItem
@@ -694,7 +694,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource2"
             };
-            TabItem2.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource1.png", UriKind.Absolute)));
+            TabItem2.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource1.png", UriKind.Absolute)));
             TabItem2.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
 
             TabItem TabItem3 = new TabItem
@@ -704,7 +704,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource1"
             };
-            TabItem3.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource1.png", UriKind.Absolute)));
+            TabItem3.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource1.png", UriKind.Absolute)));
             TabItem3.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
 
             // Resource0 appears only for an empty authority or the default account. Any other
@@ -728,7 +728,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource3"
             };
-            TabItem4.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource3.png", UriKind.Absolute)));
+            TabItem4.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource3.png", UriKind.Absolute)));
             TabItem4.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
             gridAll.Items.Add(TabItem4);
 
@@ -739,7 +739,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource4"
             };
-            TabItem5.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource4.png", UriKind.Absolute)));
+            TabItem5.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource4.png", UriKind.Absolute)));
             TabItem5.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
             gridAll.Items.Add(TabItem5);
             TabItem TabItem6 = new TabItem
@@ -749,7 +749,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource5"
             };
-            TabItem6.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource5.png", UriKind.Absolute)));
+            TabItem6.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource5.png", UriKind.Absolute)));
             TabItem6.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
             gridAll.Items.Add(TabItem6);
 
@@ -760,7 +760,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource6"
             };
-            TabItem7.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource6.png", UriKind.Absolute)));
+            TabItem7.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource6.png", UriKind.Absolute)));
             TabItem7.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
             gridAll.Items.Add(TabItem7);
 
@@ -772,7 +772,7 @@ namespace alriZo
                 Width = 80,
                 Name = "Resource7"
             };
-            TabItem8.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/Resource7.png", UriKind.Absolute)));
+            TabItem8.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/Resource7.png", UriKind.Absolute)));
             TabItem8.Style = (System.Windows.Style)this.FindResource("TabItemStyle");
             gridAll.Items.Add(TabItem8);
         }

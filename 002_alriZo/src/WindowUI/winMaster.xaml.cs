@@ -399,13 +399,13 @@ namespace alriZo.WindowUI
             if (this.WindowState == WindowState.Maximized)
             {
                 this.WindowState = WindowState.Normal;
-                bSource = new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute));
+                bSource = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute));
                 this.btnMax.Background = new ImageBrush(bSource);
             }
             else
             {
                 this.WindowState = WindowState.Maximized;
-                bSource = new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute));
+                bSource = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute));
                 this.btnMax.Background = new ImageBrush(bSource);
             }
         }//End f
@@ -773,16 +773,16 @@ namespace alriZo.WindowUI
                 switch (selText)
                 {
                     case "蝴蝶":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/butterfly.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/butterfly.png", UriKind.Absolute));
                         break;
                     case "雪花":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/snow.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/snow.png", UriKind.Absolute));
                         break;
                     case "雨伞":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/bursa.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/bursa.png", UriKind.Absolute));
                         break;
                     case "蒲公英":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/dandelion.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/dandelion.png", UriKind.Absolute));
                         break;
                     default:
                         dgmMindView.BackgroundImage = null;
