@@ -61,7 +61,8 @@ namespace alriZo
         {
             string inSysVersion = System.AppDomain.CurrentDomain.BaseDirectory + @"Version.txt";//说明当前是光盘
             string inSpListFile = System.IO.Path.Combine(System.IO.Path.Combine(alriZo.Common.Paths.DataFolder, alriZo.Model.Class_User.Nick), "SpecialList.dat");
-            if (System.IO.File.Exists(inSysVersion) && System.IO.File.Exists(inSpListFile))
+            // 有旧的专题列表时处理：程序目录有版本文件（光盘）则移入数据目录，否则按 1.0 的数据转换
+            if (System.IO.File.Exists(inSpListFile))
             {
                 string dataFileVersion = System.IO.Path.Combine(alriZo.Common.Paths.DataFolder, "Version.txt");
                 if (System.IO.File.Exists(inSysVersion))
