@@ -176,12 +176,13 @@ namespace alriZo.WindowUI
                 gunit = info.GroupField;
                 string names = gunit.Replace("[", "");
                 unit = names.Replace("]", "");
-                if (unit != "全班级[全学期]")
+                if (gunit != "全班级[全学期]")
                 {
-                    if (!groups.TryGetValue(unit, out infos))
-                        groups[unit] = infos = new List<FileInfo>();
-                    if (gunit.Equals(info.GroupField, StringComparison.CurrentCultureIgnoreCase))
+                    // 只导出勾选的班级分组中的产品
+                    if (produceID.Contains(info.ItemID))
                     {
+                        if (!groups.TryGetValue(unit, out infos))
+                            groups[unit] = infos = new List<FileInfo>();
                         string path = info.ItemName;
 
                         FileInfo f = new FileInfo(path);
