@@ -277,7 +277,6 @@ namespace alriZo.WindowUI
                         if (d.GetType() == typeof(s.ShapeNode))
                         {
                             d.Selected = true;
-                            d.Dispose();
                         }
                     }
                 }
@@ -306,12 +305,11 @@ namespace alriZo.WindowUI
             switch (e.Key)
             {              
                 case Key.Delete:
-                    // With a single item selected, the delete is cancelled only when the current
-                    // node is the main root. Setting Handled stops the diagram's own Delete
-                    // handling.
+                    // With a single item selected, the delete is cancelled when the current node
+                    // is either root. Setting Handled stops the diagram's own Delete handling.
                     if (dgmMindView.Selection.Items.Count == 1)
                     {
-                        if (clsView.CurrNode == clsView.RootNode)
+                        if (clsView.CurrNode == clsView.RootNode || (clsView.OtherNode != null && clsView.CurrNode == clsView.OtherNode))
                         {
                             e.Handled = true;
                             Class_Message.ShowDialog("根节点不能删除 !");
