@@ -19,8 +19,8 @@ namespace alriZo.WindowUI
     public partial class winMediaPlayer : BaseWinSmall
     {
         /// <summary>
-        /// Stays null when the VLC player cannot be created; window_Closing checks for that before
-        /// closing it.
+        /// Stays null when the VLC player cannot be created; Play and window_Closing check for that
+        /// before using it.
         /// </summary>
         private VLCPlayer vlcPlayer = null;
 
@@ -62,6 +62,9 @@ namespace alriZo.WindowUI
         /// <param name="FileName"></param>
         public void Play(string FileName)
         {
+            // 播放器未能建立（已提示过），不播放
+            if (this.vlcPlayer == null)
+                return;
             FileTypeEnum.iYourFileType type = ViewModel.Local.List.alriZoList.FilterList.GetFileType(FileName);
             //视频类型
             if (type == FileTypeEnum.iYourFileType.Video)
