@@ -90,7 +90,7 @@ namespace alriZo.WindowUI
             item.NodeID = DateTime.Now.Ticks;
             item.NodeName = nodeName;
             item.Parent = node.Nodes;
-            item.ParentID = node.ParentID;
+            item.ParentID = node.NodeID;
             item.CanRefresh = false;
             item.CanRemove = true;
             item.CanRename = true;
