@@ -43,6 +43,7 @@ namespace alriZo
             FileInfo fileInfo = new FileInfo(_filePath);
             lTitle.Content = fileInfo.Name;
             this.Loaded += new RoutedEventHandler(MainWindow_Loaded);
+            this.Closed += new EventHandler(MainWindow_Closed);
         }
 
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
@@ -68,6 +69,15 @@ namespace alriZo
             tmrDownLoadFile.Interval = TimeSpan.FromMilliseconds(200);
             tmrDownLoadFile.Tick += new EventHandler(tmrDownLoadFile_Tick);
             tmrDownLoadFile.Start();
+        }
+
+        /// <summary>
+        /// 窗口关闭时停止计时器
+        /// </summary>
+        private void MainWindow_Closed(object sender, EventArgs e)
+        {
+            if (tmrDownLoadFile != null)
+                tmrDownLoadFile.Stop();
         }
 
         /**
@@ -359,13 +369,11 @@ namespace alriZo
             if (e.Key == Key.Return)
             {
                 // Accepts digits only, so signs, spaces and empty text are ignored without
-                // navigating. A long enough run of digits still passes the regex yet overflows
-                // Convert.ToInt32.
+                // navigating. A run of digits too long for an int is ignored the same way.
                 Regex reg = new Regex("^\\d+$");//数字|整数
                 bool isMatch = reg.IsMatch(txtGoto.Text);
-                if (isMatch)
+                if (isMatch && int.TryParse(txtGoto.Text, out i))
                 {
-                    i = Convert.ToInt32(txtGoto.Text);
                     // Only the upper bound is checked here; 0 passes both tests and is handed to
                     // GotoPage.
                     if (moonPdfPanel.TotalPages >= i)
