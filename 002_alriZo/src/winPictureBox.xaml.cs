@@ -74,10 +74,11 @@ namespace alriZo
             {
                 for (int i = 0; i < System.Windows.Forms.Screen.AllScreens.Length; i++)
                 {
-                    // This takes the first screen whose working width is more than 400 beyond the
-                    // window's Left. With screens 1920 and 1280 wide and Left = 1600, screen 0
-                    // fails (1600 < 1520 is false) and screen 1 is chosen.
-                    if (this.Left < System.Windows.Forms.Screen.AllScreens[i].WorkingArea.Width - 400)
+                    // This takes the first screen whose working area ends more than 400 beyond the
+                    // window's Left. With screens 1920 and 1280 wide side by side from 0 and
+                    // Left = 1600, screen 0 fails (1600 < 1520 is false) and screen 1 (ending at
+                    // 3200) is chosen.
+                    if (this.Left < ScreenArea(System.Windows.Forms.Screen.AllScreens[i].WorkingArea).Right - 400)
                     {
                         iScreen = i;
                         break;
@@ -85,28 +86,19 @@ namespace alriZo
                 }
                 //多屏幕显示
                 System.Windows.Forms.Screen currentScreen = System.Windows.Forms.Screen.AllScreens[iScreen];
-                System.Drawing.Rectangle workingArea = currentScreen.WorkingArea;
+                Rect workingArea = ScreenArea(currentScreen.WorkingArea);
                 SBox.Height = workingArea.Height;
                 SBox.Width = workingArea.Width;
                 this.Height = SBox.Height;
                 this.Width = SBox.Width;
-                this.Top = 0;
-                // The window's left edge is set to the working width of the screen just before the
-                // chosen one. This places screens side by side from x = 0.
-                if ((iScreen - 1) < 0)
-                {
-                    this.Left = 0;
-                }
-                else
-                {
-                    this.Left = System.Windows.Forms.Screen.AllScreens[iScreen - 1].WorkingArea.Width;
-                }
+                this.Top = workingArea.Top;
+                this.Left = workingArea.Left;
             }
             else
             {
                 //重新得到屏幕大小
-                SBox.Width = System.Windows.Forms.SystemInformation.WorkingArea.Width;
-                SBox.Height = System.Windows.Forms.SystemInformation.WorkingArea.Height;
+                SBox.Width = ScreenArea(System.Windows.Forms.SystemInformation.WorkingArea).Width;
+                SBox.Height = ScreenArea(System.Windows.Forms.SystemInformation.WorkingArea).Height;
                 this.Width = SBox.Width;
                 this.Height = SBox.Height;
             }
@@ -186,6 +178,15 @@ namespace alriZo
             // The label is the height ratio rounded to two places. A 633-high panel for a
             // 1000-high picture shows 63%.
             laZoom.Text = (Math.Round((PicturePanel.Height / PBox.Height), 2) * 100).ToString() + "%";
+        }
+
+        /// <summary>
+        /// 屏幕工作区（像素）换算为窗口所用的设备无关单位，缩放比例大于 100% 时两者不同
+        /// </summary>
+        private Rect ScreenArea(System.Drawing.Rectangle area)
+        {
+            System.Windows.Media.Matrix m = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+            return new Rect(area.Left * m.M11, area.Top * m.M22, area.Width * m.M11, area.Height * m.M22);
         }
 
         #endregion
@@ -427,7 +428,7 @@ namespace alriZo
                         for (int i = 0; i < System.Windows.Forms.Screen.AllScreens.Length; i++)
                         {
                             // Unlike Window_Loaded, this test has no 400-pixel allowance.
-                            if (this.Left < System.Windows.Forms.Screen.AllScreens[i].WorkingArea.Width)
+                            if (this.Left < ScreenArea(System.Windows.Forms.Screen.AllScreens[i].WorkingArea).Right)
                             {
                                 iScreen = i;
                                 break;
@@ -435,26 +436,19 @@ namespace alriZo
                         }
                         //多屏幕显示
                         System.Windows.Forms.Screen currentScreen = System.Windows.Forms.Screen.AllScreens[iScreen];
-                        System.Drawing.Rectangle workingArea = currentScreen.WorkingArea;
+                        Rect workingArea = ScreenArea(currentScreen.WorkingArea);
                         SBox.Height = workingArea.Height;
                         SBox.Width = workingArea.Width;
                         this.Height = SBox.Height;
                         this.Width = SBox.Width;
-                        this.Top = 0;
-                        if ((iScreen - 1) < 0)
-                        {
-                            this.Left = 0;
-                        }
-                        else
-                        {
-                            this.Left = System.Windows.Forms.Screen.AllScreens[iScreen - 1].WorkingArea.Width;
-                        }
+                        this.Top = workingArea.Top;
+                        this.Left = workingArea.Left;
                     }
                     else
                     {
                         //重新得到屏幕大小
-                        SBox.Width = System.Windows.Forms.SystemInformation.WorkingArea.Width;
-                        SBox.Height = System.Windows.Forms.SystemInformation.WorkingArea.Height;
+                        SBox.Width = ScreenArea(System.Windows.Forms.SystemInformation.WorkingArea).Width;
+                        SBox.Height = ScreenArea(System.Windows.Forms.SystemInformation.WorkingArea).Height;
                         this.Width = SBox.Width;
                         this.Height = SBox.Height;
                     }
@@ -507,7 +501,7 @@ namespace alriZo
             {
                 for (int i = 0; i < System.Windows.Forms.Screen.AllScreens.Length; i++)
                 {
-                    if (this.Left < System.Windows.Forms.Screen.AllScreens[i].WorkingArea.Width)
+                    if (this.Left < ScreenArea(System.Windows.Forms.Screen.AllScreens[i].WorkingArea).Right)
                     {
                         iScreen = i;
                         break;
@@ -523,20 +517,13 @@ namespace alriZo
                     iScreen = 0;
                 //重新得到屏幕
                 System.Windows.Forms.Screen currentScreen = System.Windows.Forms.Screen.AllScreens[iScreen];
-                System.Drawing.Rectangle workingArea = currentScreen.WorkingArea;
+                Rect workingArea = ScreenArea(currentScreen.WorkingArea);
                 SBox.Height = workingArea.Height;
                 SBox.Width = workingArea.Width;
                 this.Height = SBox.Height;
                 this.Width = SBox.Width;
-                this.Top = 0;
-                if ((iScreen - 1) < 0)
-                {
-                    this.Left = 0;
-                }
-                else
-                {
-                    this.Left = System.Windows.Forms.Screen.AllScreens[iScreen - 1].WorkingArea.Width;
-                }
+                this.Top = workingArea.Top;
+                this.Left = workingArea.Left;
                 //让图像居中显示
                 borderMainPanel.SetValue(Canvas.TopProperty, (SBox.Height - PicturePanel.Height) / 2);
                 borderMainPanel.SetValue(Canvas.LeftProperty, (SBox.Width - PicturePanel.Width) / 2);
@@ -553,7 +540,7 @@ namespace alriZo
             {
                 for (int i = 0; i < System.Windows.Forms.Screen.AllScreens.Length; i++)
                 {
-                    if (this.Left < System.Windows.Forms.Screen.AllScreens[i].WorkingArea.Width)
+                    if (this.Left < ScreenArea(System.Windows.Forms.Screen.AllScreens[i].WorkingArea).Right)
                     {
                         iScreen = i;
                         break;
@@ -567,20 +554,13 @@ namespace alriZo
                     iScreen = 0;
                 //重新得到屏幕
                 System.Windows.Forms.Screen currentScreen = System.Windows.Forms.Screen.AllScreens[iScreen];
-                System.Drawing.Rectangle workingArea = currentScreen.WorkingArea;
+                Rect workingArea = ScreenArea(currentScreen.WorkingArea);
                 SBox.Height = workingArea.Height;
                 SBox.Width = workingArea.Width;
                 this.Height = SBox.Height;
                 this.Width = SBox.Width;
-                this.Top = 0;
-                if ((iScreen - 1) < 0)
-                {
-                    this.Left = 0;
-                }
-                else
-                {
-                    this.Left = System.Windows.Forms.Screen.AllScreens[iScreen - 1].WorkingArea.Width;
-                }
+                this.Top = workingArea.Top;
+                this.Left = workingArea.Left;
                 //让图像居中显示
                 borderMainPanel.SetValue(Canvas.TopProperty, (SBox.Height - PicturePanel.Height) / 2);
                 borderMainPanel.SetValue(Canvas.LeftProperty, (SBox.Width - PicturePanel.Width) / 2);
