@@ -318,10 +318,8 @@ namespace alriZo
                 if (FrmTemplate.CanGoBack)
                     FrmTemplate.RemoveBackEntry();
                 TabItem tab = gridAll.SelectedItem as TabItem;
-                // This index is positional. Which tab sits at 3 depends on how many course tabs
-                // AddTab put ahead of Resource3.
-                if (gridAll.SelectedIndex != 3)
-                    gridAll.SelectedIndex = 3;
+                // 用户列表在“自建分类”选项卡（Resource5）；按名称找，它前面的课程选项卡可有零到两个
+                gridAll.SelectedItem = gridAll.Items.OfType<TabItem>().First(t => t.Name == "Resource5");
 
                 string str = tbtext.Text.Trim();
                 // 每次搜索用新的关键字建立页面
