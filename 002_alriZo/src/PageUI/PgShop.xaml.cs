@@ -22,6 +22,10 @@ namespace alriZo.PageUI
         /// </summary>
         private string strlink = null;
         /// <summary>
+        /// 前进后退按钮的刷新计时器，页面显示时运行，离开时停止
+        /// </summary>
+        private System.Windows.Threading.DispatcherTimer dispatcherTimer = null;
+        /// <summary>
         /// 载有strlink的页面
         /// </summary>
         /// <param name="struri">String</param>
@@ -30,6 +34,7 @@ namespace alriZo.PageUI
             InitializeComponent();
             // Only the address is kept here. The browser is created in Page_Loaded.
             this.strlink = struri;
+            this.Unloaded += (sender, e) => dispatcherTimer.Stop();
         }
         /// <summary>
         /// 页面的Load相当于平时的Load
@@ -45,11 +50,14 @@ namespace alriZo.PageUI
 
             //进入界面的时候由于bool类型未构造
             //造成界面的前进后退是灰色的所以每0.2秒触发一次
-            System.Windows.Threading.DispatcherTimer dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
-            // Navigation state is polled from static flags every 200 ms rather than pushed by
-            // events.
-            dispatcherTimer.Interval = TimeSpan.FromMilliseconds(200);
-            dispatcherTimer.Tick += tmrButStyle_Tick;
+            if (dispatcherTimer == null)
+            {
+                dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
+                // Navigation state is polled from static flags every 200 ms rather than pushed by
+                // events.
+                dispatcherTimer.Interval = TimeSpan.FromMilliseconds(200);
+                dispatcherTimer.Tick += tmrButStyle_Tick;
+            }
             dispatcherTimer.Start();
         }
 
