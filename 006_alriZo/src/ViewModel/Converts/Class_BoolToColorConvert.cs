@@ -11,17 +11,17 @@ namespace alriZo.ViewModel.Converts
         {
             // The back color.
             bool isSel = (bool)value;
-            // Returns a string for true and a Color for false, so the target has to accept both; a
+            // Returns a WPF brush: the system's selection colour for true, transparent for false; a
             // non-bool value throws on the cast.
-            if (isSel) return "bgColor";
-            else return Color.Transparent;
+            if (isSel) return System.Windows.SystemColors.HighlightBrush;
+            else return System.Windows.Media.Brushes.Transparent;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            Color color = (Color)value;
-            // Any colour other than Transparent converts back to true.
-            if (color == Color.Transparent) return false;
+            System.Windows.Media.Brush color = value as System.Windows.Media.Brush;
+            // Any brush other than Transparent converts back to true.
+            if (color == System.Windows.Media.Brushes.Transparent) return false;
             else return true;
         }
     }
