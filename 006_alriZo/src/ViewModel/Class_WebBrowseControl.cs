@@ -90,9 +90,10 @@ namespace alriZo.ViewModel
                 public void NavigateError(object pDisp, ref object url, ref object frame, ref object statusCode, ref bool cancel)
                 {
                     // The casts assume URL and frame arrive as strings and the status as an int;
-                    // another type throws here. Cancel is only copied, so setting it in a handler
-                    // does not reach the browser.
-                    this.parent.OnNavigateError(new WebBrowserNavigateErrorEventArgs((string)url, (string)frame, (int)statusCode, cancel));
+                    // another type throws here. Cancel set by a handler goes back to the browser.
+                    WebBrowserNavigateErrorEventArgs args = new WebBrowserNavigateErrorEventArgs((string)url, (string)frame, (int)statusCode, cancel);
+                    this.parent.OnNavigateError(args);
+                    cancel = args.Cancel;
                 }
             }
         }
