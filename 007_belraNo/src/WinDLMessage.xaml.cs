@@ -11,8 +11,8 @@ namespace belraNo
     public partial class winDLMessage : Window
     {
         /// <summary>
-        /// Only ever set to true, and only by the Confirm button, so it stays false after Cancel or
-        /// a Y/N key.
+        /// Only ever set to true, and only by the Confirm button or the Y key, so it stays false
+        /// after Cancel or the N key.
         /// </summary>
         public bool BIsDeleteFile = false;
 
@@ -30,8 +30,7 @@ namespace belraNo
 
             Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Ok;
 
-            // Setting DialogResult closes the window, and this is the only path where ShowDialog
-            // returns true.
+            // Setting DialogResult closes the window, and ShowDialog returns true.
             this.DialogResult = true;
         }
 
@@ -49,14 +48,15 @@ namespace belraNo
         }
         private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Y and N close without setting DialogResult, so ShowDialog returns false for both;
-            // only the shared result tells them apart.
+            // Y confirms like the Confirm button, so ShowDialog returns true; N closes without
+            // setting DialogResult, so ShowDialog returns false.
             switch (e.Key)
             {
                 case Key.Y:
                     {
+                        IsDeleteFile();
                         Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Ok;
-                        this.Close();
+                        this.DialogResult = true;
                     }
                     break;
                 case Key.N:
