@@ -277,7 +277,6 @@ namespace alriZo.WindowUI
                         if (d.GetType() == typeof(s.ShapeNode))
                         {
                             d.Selected = true;
-                            d.Dispose();
                         }
                     }
                 }
@@ -306,12 +305,11 @@ namespace alriZo.WindowUI
             switch (e.Key)
             {              
                 case Key.Delete:
-                    // With a single item selected, the delete is cancelled only when the current
-                    // node is the main root. Setting Handled stops the diagram's own Delete
-                    // handling.
+                    // With a single item selected, the delete is cancelled when the current node
+                    // is either root. Setting Handled stops the diagram's own Delete handling.
                     if (dgmMindView.Selection.Items.Count == 1)
                     {
-                        if (clsView.CurrNode == clsView.RootNode)
+                        if (clsView.CurrNode == clsView.RootNode || (clsView.OtherNode != null && clsView.CurrNode == clsView.OtherNode))
                         {
                             e.Handled = true;
                             Class_Message.ShowDialog("根节点不能删除 !");
@@ -399,13 +397,13 @@ namespace alriZo.WindowUI
             if (this.WindowState == WindowState.Maximized)
             {
                 this.WindowState = WindowState.Normal;
-                bSource = new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute));
+                bSource = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/BtnNonal.png", UriKind.Absolute));
                 this.btnMax.Background = new ImageBrush(bSource);
             }
             else
             {
                 this.WindowState = WindowState.Maximized;
-                bSource = new BitmapImage(new Uri("pack://application:,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute));
+                bSource = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/windows/BtnMax.png", UriKind.Absolute));
                 this.btnMax.Background = new ImageBrush(bSource);
             }
         }//End f
@@ -773,16 +771,16 @@ namespace alriZo.WindowUI
                 switch (selText)
                 {
                     case "蝴蝶":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/butterfly.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/butterfly.png", UriKind.Absolute));
                         break;
                     case "雪花":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/snow.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/snow.png", UriKind.Absolute));
                         break;
                     case "雨伞":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/bursa.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/bursa.png", UriKind.Absolute));
                         break;
                     case "蒲公英":
-                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,/Resources/Images/MInd/dandelion.png", UriKind.Absolute));
+                        dgmMindView.BackgroundImage = new BitmapImage(new Uri("pack://application:,,,/Resources/Images/MInd/dandelion.png", UriKind.Absolute));
                         break;
                     default:
                         dgmMindView.BackgroundImage = null;
