@@ -14,6 +14,7 @@ using alriZo.Common.UserInfo;
 using alriZo.Model;
 using alriZo.ViewModel;
 using alriZo.ViewModel.common;
+using alriZo.ViewModel.Local.Computer;
 using alriZo.ViewModel.Local.Data;
 using alriZo.ViewModel.Local.Info;
 using alriZo.ViewModel.Local.List;
@@ -64,6 +65,9 @@ namespace alriZo.Tests
                 foreach (string name in new[] { "LocalStore", "GeneralList", "UserList", "SubjectList", "SpecialList" })
                     Assert.True(File.Exists(Path.Combine(UserFolder, name + "_2.0.dat")), name);
                 alriZoList.Load();
+                // 读到保存的列表时 Load 报告成功
+                Assert.True(alriZoList.LocalStore.Load());
+                Assert.True(alriZoList.GeneralList.Load());
                 Assert.Equal("春游.iu", alriZoList.GeneralList.Nodes["图片"].Files.Single().ItemName);
                 Assert.Equal(new[] { "探索课程" }, Names(alriZoList.SpecialList.Nodes));
                 Assert.Equal(new[] { "节日" }, Names(alriZoList.SubjectList.Nodes));
@@ -95,9 +99,28 @@ namespace alriZo.Tests
                 // Class_Computer 带 WPF 的 ImageSource，Mono 下不能加载；Class_File(路径) 以同样的路径、名称和类型建项
                 List<Class_File> picked = new[] { "春天.mp4", "儿歌.MP3", "教案 一.docx", "花.jpg", "备注.xyz" }
                     .Select(name => new Class_File(NewFile(name))).ToList();
-                alriZoList.GeneralList.AddFiles(picked);
+                // 单选（AddResource(Class_Computer)）与多选（AddResource(IList)）；返回值表示加入成功
+                Assert.True(alriZoList.GeneralList.AddFiles(picked[0]));
+                Assert.True(alriZoList.GeneralList.AddFiles(picked.Skip(1).ToList()));
+                // 再次加入类型不明的文件（按文件名，或直接进总库）：成功，仍只在总库的最前面
+                Assert.True(alriZoList.GeneralList.AddFiles(new[] { picked[4].FileLocation }));
+                Assert.True(alriZoList.LocalStore.AddFiles(picked[4]) && alriZoList.LocalStore.AddFiles(picked.Skip(4)));
                 alriZoList.GeneralList.Save();
                 alriZoList.LocalStore.Save();
+
+                // 导入窗口的搜索：结束（“搜索完成！”）后不再是搜索中，再搜一次照常进行
+                Class_LocalSearch search = new Class_LocalSearch();
+                List<string> found = new List<string>();
+                AutoResetEvent done = new AutoResetEvent(false);
+                search.UpdateResult = f => found.Add(Path.GetFileName(f));
+                search.UpdatePath = p => { if (p == "搜索完成！") done.Set(); };
+                for (int i = 0; i < 2; i++)
+                {
+                    search.StartSearch(new[] { "*.mp4" }, new[] { Path.Combine(Dir, "files") });
+                    Assert.True(done.WaitOne(10000));
+                    Assert.False(search.Running);
+                }
+                Assert.Equal(new[] { "春天.mp4", "春天.mp4" }, found);
             });
             Run(() =>
             {
@@ -187,6 +210,8 @@ namespace alriZo.Tests
                 // 同名（不分大小写）的分类已存在：ConfirmResult 拒绝
                 Assert.NotNull(node.Nodes["语言活动"]);
                 Assert.NotNull(alriZoList.UserList.Nodes["默认分类"].Nodes["语言活动"]);
+                // 哈希集合里也认得同一 ID、同名的节点
+                Assert.True(new HashSet<Class_Node> { item }.Contains(new Class_Node { NodeID = item.NodeID, NodeName = "语言活动" }));
                 // 默认节点不能改名、删除
                 Assert.False(alriZoList.UserList.Nodes["全部资源"].CanRename || alriZoList.UserList.Nodes["默认分类"].CanRemove);
             });

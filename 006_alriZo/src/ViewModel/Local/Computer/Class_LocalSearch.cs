@@ -75,16 +75,16 @@ namespace alriZo.ViewModel.Local.Computer
                 throw new Exception("搜索的文件类型未设定");
             }
 
-            // Leftover folders from an earlier run are dropped, so the new search starts only from
-            // the given roots.
+            if (null != this.m_ThdSearchFile) // 如果有上一次搜索的线程（正在运行或已结束）, 停止并释放它.
+            {
+                this.StopSearch();
+            }
+
+            // Leftover folders from an earlier run are dropped once its thread has ended, so the
+            // new search starts only from the given roots.
             if (this.m_FolderCollection.Count > 0)
             {
                 this.m_FolderCollection.Clear();
-            }
-
-            if (this.bRunning) // 如果有一个搜索的线程正在运行, 停止它.
-            {
-                this.StopSearch();
             }
 
             this.bRunning = true;
@@ -111,8 +111,10 @@ namespace alriZo.ViewModel.Local.Computer
             if (null != this.m_ThdSearchFile)
             {
                 // The thread is released so the next SearchFiles builds a new one, since a Thread
-                // object cannot be started twice.
+                // object cannot be started twice. Join waits until it has ended, so it no longer
+                // touches the folder stack or the running flag.
                 this.m_ThdSearchFile.Abort();
+                this.m_ThdSearchFile.Join();
                 this.m_ThdSearchFile = null;
             }
 
@@ -156,7 +158,8 @@ namespace alriZo.ViewModel.Local.Computer
                 this.m_PTSSearchFile = new ParameterizedThreadStart(this.FileSearch);
             }
 
-            // A new thread is built only when none is held; StopSearch clears it.
+            // A new thread is built only when none is held; StopSearch clears it, and StartSearch
+            // stops a held thread first.
             if (null == this.m_ThdSearchFile)
             {
                 this.m_ThdSearchFile = new Thread(this.m_PTSSearchFile);
@@ -234,6 +237,8 @@ namespace alriZo.ViewModel.Local.Computer
                 {
                 }
             }
+            // The search is over, so Running reports false from here on.
+            this.bRunning = false;
             // Sent both when the stack empties and when bRunning was cleared.
             this.UpdatePath("搜索完成！");
         }

@@ -93,9 +93,9 @@ namespace alriZo.ViewModel.Local.Entity
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // The hash code comes from the object identity and ignores ID and name, so two equal
-            // nodes can land in different buckets of a dictionary or hash set.
-            return base.GetHashCode();
+            // Equal nodes share their ID, so the hash comes from the ID alone; the name may
+            // differ in case, and a rename does not move the node to another bucket.
+            return _nodeModel.DDID.GetHashCode();
         }
     }
 }

@@ -56,9 +56,8 @@ namespace alriZo.ViewModel.Local.List
             bool result = false;
             try
             {
-                // result is never set to true on success, so the return value does not show
-                // whether the add succeeded.
                 AddFile(item);
+                result = true;
             }
             catch
             {
@@ -76,11 +75,12 @@ namespace alriZo.ViewModel.Local.List
             bool result = false;
             try
             {
+                result = true;
                 foreach (string filename in fileList)
                 {
                     // Each name goes through the string overload, so a file that fails to load is
-                    // skipped and the loop continues.
-                    AddFiles(filename);
+                    // skipped, the loop continues and the batch reports false.
+                    if (!AddFiles(filename)) result = false;
                 }
             }
             catch
@@ -103,6 +103,7 @@ namespace alriZo.ViewModel.Local.List
                 {
                     AddFile(file);
                 }
+                result = true;
             }
             catch
             {
@@ -157,6 +158,7 @@ namespace alriZo.ViewModel.Local.List
                 // Init runs after Nodes has been assigned, whether the nodes were loaded or newly
                 // created.
                 Init();
+                result = true;
             }
             catch
             {

@@ -33,12 +33,11 @@ namespace alriZo.ViewModel.Local.List
         /// </summary>
         public bool AddFiles(Class_File item)
         {
-            // The flag is never set to true, so this overload returns false whether or not the add
-            // succeeds.
             bool flag = false;
             try
             {
                 AddFile(item);
+                flag = true;
             }
             catch { flag = false; }
             return flag;
@@ -49,8 +48,8 @@ namespace alriZo.ViewModel.Local.List
         /// </summary>
         public bool AddFiles(IEnumerable<Class_File> itemCollection)
         {
-            // The flag is never set to true here either; an exception partway through leaves the
-            // earlier items added and the rest skipped.
+            // An exception partway through leaves the earlier items added, the rest skipped and
+            // the result false.
             bool flag = false;
             try
             {
@@ -58,6 +57,7 @@ namespace alriZo.ViewModel.Local.List
                 {
                     AddFile(item);
                 }
+                flag = true;
             }
             catch { flag = false; }
             return flag;
@@ -120,11 +120,10 @@ namespace alriZo.ViewModel.Local.List
                 // Init runs only after Nodes is replaced, so it works on the loaded or default
                 // list.
                 Init();
+                flag = true;
             }
             catch { flag = false; }
 
-            // Load returns false on every path, so callers cannot use the result to tell success
-            // from failure.
             return flag;
         }
 

@@ -100,6 +100,7 @@ namespace alriZo.ViewModel.Local.List
                 {
                     Init();
                 }
+                ret = true;
 
             }
             catch
@@ -107,7 +108,6 @@ namespace alriZo.ViewModel.Local.List
                 ret = false;
             }
 
-            // ret is never set to true, so Load returns false even on success.
             return ret;
         }
     }

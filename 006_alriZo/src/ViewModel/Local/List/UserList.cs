@@ -78,6 +78,7 @@ namespace alriZo.ViewModel.Local.List
                                
                 Nodes = nodes;
                 Init();
+                result = true;
             }
             catch
             {
