@@ -377,6 +377,8 @@ namespace alriZo.Tests
                 alriZoList.AddResource(Resource.ParseDataset(Products("1.0"))[0]);
                 string edition = Directory.CreateDirectory(Path.Combine(UserFolder, "专题", "认识颜色", "1.0", "第一课")).Parent.FullName;
                 File.WriteAllText(Path.Combine(edition, "cover.png"), "png");
+                // 上次导出失败留下的备份照常打进包里
+                File.WriteAllText(Path.Combine(edition, "说明.txt.alrizo.tmp"), "old");
                 File.WriteAllText(Path.Combine(Dir, "颜色歌.txt"), "红黄蓝");
                 string lesson = Path.Combine(edition, "第一课", "颜色歌.txt.alrizo");
                 EncrytionFile.EncryptFile(Path.Combine(Dir, "颜色歌.txt"), lesson, Class_User.UserKey);
@@ -402,10 +404,12 @@ namespace alriZo.Tests
                 Class_NodeList template = (Class_NodeList)BaseXML.BinaryDeserialize(Path.Combine(Paths.DataFolder, "SpecialList_2.0.dat"));
                 Assert.Equal(new[] { "探索课程/托班/认识颜色", "探索课程/小班/小手拍拍", "主题课程/中班/春天来了" },
                     template.SelectMany(c => c.Nodes.SelectMany(g => g.Folders.Select(f => c.NodeName + "/" + g.NodeName + "/" + f.ItemName))).ToArray());
+                // 级别的图片也改为包内的路径
+                Assert.Equal(@"*****\认识颜色\1.1\第一课\level1.png", template["探索课程"].Nodes["托班"].Folders.Single().Folders.Single().IconLocation);
 
                 using (ZipFile zip = new ZipFile(Path.Combine(output, "大班上学期.zip")))
                 {
-                    Assert.Equal(new[] { "SpecialList_2.0.dat", "认识颜色/1.0/cover.png", "认识颜色/1.0/第一课/颜色歌.txt.alrizo" },
+                    Assert.Equal(new[] { "SpecialList_2.0.dat", "认识颜色/1.0/cover.png", "认识颜色/1.0/第一课/颜色歌.txt.alrizo", "认识颜色/1.0/说明.txt.alrizo.tmp" },
                         zip.Cast<ZipEntry>().Select(e => e.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
                     // 包里的文件不再是用户密钥加密的那一份
                     string packed = Path.Combine(Dir, "packed.alrizo");

@@ -71,8 +71,8 @@ namespace alriZo.ViewModel
                     LevelName = itemres.ProductData.ProductLevel[i].LevelName;
                     string LPicPath = itemres.ProductData.ProductLevel[i].LPicSaveLocation;
                     string _LPicSaveLocation = LPicPath.Substring(LPicPath.LastIndexOf('/') + 1, LPicPath.Length - (LPicPath.LastIndexOf('/') + 1));
-                    string _LPath = "*****\\" + _Product + "\\" + _Edition + "\\" + LevelName + "\\" + sIcon;
-                    itemres.ProductData.ProductLevel[i].LPicSaveLocation = LPicPath;
+                    string _LPath = "*****\\" + _Product + "\\" + _Edition + "\\" + LevelName + "\\" + _LPicSaveLocation;
+                    itemres.ProductData.ProductLevel[i].LPicSaveLocation = _LPath;
                 }
 
                 ////如果等级存在则只修改等级对应的路径

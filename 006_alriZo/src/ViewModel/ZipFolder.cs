@@ -173,7 +173,7 @@ namespace alriZo.ViewModel
 
                     if (System.IO.Path.GetExtension(strTarFileName) == ".tmp")
                     {
-                        if (System.IO.File.Exists(file))
+                        if (System.IO.File.Exists(file + ".tmp"))
                         {
                             System.IO.File.Copy(file + ".tmp", file, true);
                         }
