@@ -274,9 +274,8 @@ namespace alriZo.ViewModel.Local.Data
             item.CanUpdatable = CanUpdatable;
             item.IsNew = IsNew;
             item.IsProfile = IsProfile;
-            // Setting IsSelected on the copy registers its commands globally just as selecting the
-            // original would.
-            item.IsSelected = IsSelected;
+            // The field is copied directly, so the copy does not register its commands globally.
+            item._isSelected = IsSelected;
             item.IsCommonResource = IsCommonResource;
             item.AddDate = AddDate;
             item.BaseType = BaseType;

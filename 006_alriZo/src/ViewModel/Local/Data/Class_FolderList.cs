@@ -103,7 +103,6 @@ namespace alriZo.ViewModel.Local.Data
             // Reconciles the saved folders with the product's levels. Folders with no matching
             // level are deleted, and the product's detail list is updated folder by folder.
             List<Pro_Level> levelList = product.ProductLevel;
-            List<Pro_Detail> detailList = product.ProductDetail;
 
             try
             {
@@ -118,7 +117,7 @@ namespace alriZo.ViewModel.Local.Data
                     Pro_Level varLevel = Pro_Level.GetLevel(levelList, varFolder.ItemID);
                     if(varLevel != null)
                     {
-                        List<Pro_Detail> detailList1 = Class_FileList.CheckDifferent(varFolder, detailList);
+                        List<Pro_Detail> detailList1 = Class_FileList.CheckDifferent(varFolder, product.ProductDetail);
                         product.ProductDetail = detailList1;
 
                         // Subfolders are checked recursively against the same product, and the

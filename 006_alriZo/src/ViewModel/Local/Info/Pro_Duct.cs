@@ -103,15 +103,13 @@ namespace alriZo.ViewModel.Local.Info
             //获取第4张数据表
             if (dataTable4 != null && dataTable3 != null && dataTable3.Rows.Count > 0)
             {
-                // Details found through the levels are kept only until the next step, which
-                // overwrites them whenever table 4 is present.
+                // Details found through the levels come first.
                 _productDetail = ParseTable4(_productLevel, dataTable4);
             }
 
-            // This assignment replaces _productDetail, so in the end only rows with ProLevelID 0
-            // are kept.
+            // The product's own details (ProLevelID 0) are added after the level details.
             if (dataTable4 != null)
-                _productDetail = ParseTable4(_productInfo, dataTable4);
+                _productDetail.AddRange(ParseTable4(_productInfo, dataTable4));
         }
 
         /// <summary>

@@ -86,9 +86,8 @@ namespace alriZo.ViewModel.Local.List
             //遍历
             foreach (alriZoFilter filter in fileFilter)
             {
-                // For example, "*.mp4|*.avi" gives ".mp4" and ".avi". These are not lowercased, so
-                // the filter values must be in lower case for the lowercased extension to match.
-                fileArray = filter.Value.Split(new char[] { '|', '*' }, System.StringSplitOptions.RemoveEmptyEntries);
+                // For example, "*.MP4|*.avi" gives ".mp4" and ".avi", lowercased like the extension.
+                fileArray = filter.Value.ToLower().Split(new char[] { '|', '*' }, System.StringSplitOptions.RemoveEmptyEntries);
                 if (fileArray.Contains(strFileEx))
                 {
                     ReturnTypeValue = filter.Name;
