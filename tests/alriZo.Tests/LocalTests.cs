@@ -211,7 +211,7 @@ namespace alriZo.Tests
                 Assert.NotNull(node.Nodes["语言活动"]);
                 Assert.NotNull(alriZoList.UserList.Nodes["默认分类"].Nodes["语言活动"]);
                 // 哈希集合里也认得同一 ID、同名的节点
-                Assert.True(new HashSet<Class_Node> { item }.Contains(new Class_Node { NodeID = item.NodeID, NodeName = "语言活动" }));
+                Assert.Contains(new Class_Node { NodeID = item.NodeID, NodeName = "语言活动" }, new HashSet<Class_Node> { item });
                 // 默认节点不能改名、删除
                 Assert.False(alriZoList.UserList.Nodes["全部资源"].CanRename || alriZoList.UserList.Nodes["默认分类"].CanRemove);
             });
