@@ -13,7 +13,7 @@ namespace iYourServer
     /// <summary>
     /// 数据目录：users.xml（用户）、nodes.xml（节点，课程与年级节点带 Rights 权限码）、
     /// products.xml（ProModel、ProCommonModel、ProLevelModel、ProDetailModel 记录）、downloads.xml（下载记录，自动创建）。
-    /// 每条记录是一个元素，子元素名即列名（与 004_alriZoModel 中模型的属性名相同）。
+    /// 每条记录是一个元素，子元素名即列名（与 alriZoModel 中模型的属性名相同）。
     /// </summary>
     public class DataStore
     {
