@@ -2,7 +2,7 @@
 //
 // 代替客户端访问的两类服务器（此处无法取得）：
 //  1. ASMX 数据服务 alriZo_Service.asmx（SOAP 1.1，document/literal，命名空间 http://tempuri.org/），
-//     即 005_alriZoServers/src/iYourService/Reference.cs 中代理调用的 User_Login、User_ModifyPassword、
+//     即 alriZoServers/iYourService/Reference.cs 中代理调用的 User_Login、User_ModifyPassword、
 //     Product_GetByProID、Course_GetByUserID、Product_GetNewEdition、ProductDownload_Upload，
 //     以及 GET alriZo_Service.asmx 的可达性探测（BaseNet.RemoteAddressLimit：200 text/html）；
 //  2. 文件/更新服务器：www/ 下的普通文件（资源包文件、封面与级别图片、update.xml、VersionList.xml、升级包），
