@@ -73,15 +73,15 @@ namespace alriZo.Model.FilesInfo
         /// deserializing.
         /// </summary>
         [NonSerialized]
-        private PropertyChangedEventHandler o;
+        private PropertyChangedEventHandler propertyChanged;
         /// <summary>
         /// 绑定属性变化事件
         /// </summary>
         /// <param name="property"></param>
         private void OnPropertyChanged(string property)
         {
-            if (o != null)
-                o(this, new PropertyChangedEventArgs(property));
+            if (propertyChanged != null)
+                propertyChanged(this, new PropertyChangedEventArgs(property));
         }
 
         public event PropertyChangedEventHandler PropertyChanged
@@ -90,9 +90,9 @@ namespace alriZo.Model.FilesInfo
             {
                 while (true)
                 {
-                    PropertyChangedEventHandler initialValue = o;
+                    PropertyChangedEventHandler initialValue = propertyChanged;
                     PropertyChangedEventHandler combinedValue = (PropertyChangedEventHandler)Delegate.Combine(initialValue, value);
-                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref o, combinedValue, initialValue) == initialValue)
+                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combinedValue, initialValue) == initialValue)
                     {
                         break;
                     }
@@ -102,9 +102,9 @@ namespace alriZo.Model.FilesInfo
             {
                 while (true)
                 {
-                    PropertyChangedEventHandler initialValue = o;
+                    PropertyChangedEventHandler initialValue = propertyChanged;
                     PropertyChangedEventHandler combineValue = (PropertyChangedEventHandler)Delegate.Remove(initialValue, value);
-                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref o, combineValue, initialValue) == initialValue)
+                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combineValue, initialValue) == initialValue)
                     {
                         break;
                     }

@@ -245,7 +245,7 @@ namespace alriZo.Model.FilesInfo
         /// subscribe again.
         /// </summary>
         [NonSerialized]
-        private PropertyChangedEventHandler e;
+        private PropertyChangedEventHandler propertyChanged;
         /// <summary>
         /// 绑定属性变化事件
         /// </summary>
@@ -254,7 +254,7 @@ namespace alriZo.Model.FilesInfo
         {
             // With no subscribers, a change is stored without any notification. The local copy
             // keeps a concurrent unsubscribe from breaking the call.
-            PropertyChangedEventHandler h = e;
+            PropertyChangedEventHandler h = propertyChanged;
             if (h != null)
                 h(this, new PropertyChangedEventArgs(property));
         }
@@ -264,12 +264,12 @@ namespace alriZo.Model.FilesInfo
             add
             {
                 // Lock-free subscribe: combine into a new delegate and publish it only if no other
-                // thread replaced e in the meantime; otherwise retry with the fresh value.
+                // thread replaced propertyChanged in the meantime; otherwise retry with the fresh value.
                 while (true)
                 {
-                    PropertyChangedEventHandler initialValue = e;
+                    PropertyChangedEventHandler initialValue = propertyChanged;
                     PropertyChangedEventHandler combinedValue = (PropertyChangedEventHandler)Delegate.Combine(initialValue, value);
-                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref e, combinedValue, initialValue) == initialValue)
+                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combinedValue, initialValue) == initialValue)
                     {
                         break;
                     }
@@ -278,12 +278,12 @@ namespace alriZo.Model.FilesInfo
             remove
             {
                 // Same compare-and-swap retry as add. Removing a handler that was never added
-                // leaves e unchanged.
+                // leaves propertyChanged unchanged.
                 while (true)
                 {
-                    PropertyChangedEventHandler initialValue = e;
+                    PropertyChangedEventHandler initialValue = propertyChanged;
                     PropertyChangedEventHandler combineValue = (PropertyChangedEventHandler)Delegate.Remove(initialValue, value);
-                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref e, combineValue, initialValue) == initialValue)
+                    if (System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combineValue, initialValue) == initialValue)
                     {
                         break;
                     }
