@@ -50,11 +50,9 @@ namespace alriZo.Servers
         /// </summary>
         private static bool CheckServiceServerStatus()
         {
-            bool result = true;
             // Both checks must pass. The address check is given _url, which stays null until
             // SetWebUrl has accepted an address.
-            result = BaseNet.IsConnect() && BaseNet.RemoteAddressLimit(_url);
-            return result;
+            return BaseNet.IsConnect() && BaseNet.RemoteAddressLimit(_url);
         }
 
         /// <summary>
