@@ -15,15 +15,15 @@ namespace alriZo.Servers
         {
             get
             {
-                string _oldUrl = iyourService.Url;
+                string currentUrl = iyourService.Url;
                 // A blank service address fails here with an exception. The callers in
                 // Class_ServiceFunction catch it and report WSFailed.
-                if (_oldUrl.Trim() == "")
+                if (currentUrl.Trim() == "")
                     throw new System.Exception("服务地址IP错误！");
 
-                if (!iyourService.Url.Equals(_oldUrl, System.StringComparison.CurrentCultureIgnoreCase))
+                if (!iyourService.Url.Equals(currentUrl, System.StringComparison.CurrentCultureIgnoreCase))
                 {
-                    iyourService.Url = _oldUrl;
+                    iyourService.Url = currentUrl;
                 }
 
                 // The same proxy instance is returned on every access, so a Url set on it applies
