@@ -31,23 +31,23 @@ namespace IUpdateExt
             return _diclist;
         }
 
-        //update.xml比较得到的Dictionary
+        //本地与服务器 update.xml 比较得到的需要更新的文件列表
         public List<ServerVersion> UpdateListFile()
         {
             Dictionary<string, ClientVersion> _dicLocalVersionList = LocalVesionDetail();
             Dictionary<string, ServerVersion> _dicServerVersionList = ServerVersionDetail(ClassPath.serverpath);
-            List<ServerVersion> _dicNeedUpdateList = new List<ServerVersion>();
+            List<ServerVersion> _listNeedUpdate = new List<ServerVersion>();
 
             foreach (string _skey in _dicLocalVersionList.Keys)
             {
                 if (_dicServerVersionList.ContainsKey(_skey))
                 {
                     if (_dicLocalVersionList[_skey].Lastversion.ToString().CompareTo(_dicServerVersionList[_skey].Lastversion.ToString()) != 0)
-                        _dicNeedUpdateList.Add(_dicServerVersionList[_skey]);
+                        _listNeedUpdate.Add(_dicServerVersionList[_skey]);
                 }
             }
 
-            return _dicNeedUpdateList;
+            return _listNeedUpdate;
         }
 
         private Dictionary<string, ServerVersion> ServerVersionDetail(string SERVERPATH)
