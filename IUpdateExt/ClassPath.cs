@@ -21,13 +21,11 @@ namespace IUpdateExt
 
         public static string GetDServerAppKey()
         {
-            string ds = System.AppDomain.CurrentDomain.BaseDirectory + "App.config";
-            if (File.Exists(ds))
+            if (File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "App.config"))
             {
                 try
                 {
-                    string serverAddress = ConfigurationManager.AppSettings["DServerLanAddress"];
-                    return serverAddress;
+                    return ConfigurationManager.AppSettings["DServerLanAddress"];
                 }
                 catch
                 {
