@@ -7,7 +7,7 @@ namespace IUpdateExt.Common
         /// </summary>
         /// <param name="o">检测对像</param>
         /// <returns>不为空字符串时返回 true</returns>
-        public bool IsNullOrEmpty(object o)
+        public bool IsNotNullOrEmpty(object o)
         {
             if (o == null || o.ToString() == "")
                 return false;
