@@ -14,11 +14,11 @@ namespace belraNo
         UcResourcePackFinishList _ResourcePackFinishList = null;
 
         //方法声明
-        public UcResourcePackFinishExpander(UcResourcePackFinishList ResourcePackDownLoadList,Model_FilesInfo.Class_FGResourcePack varODownLoadResourceFinish)
+        public UcResourcePackFinishExpander(UcResourcePackFinishList ResourcePackFinishList,Model_FilesInfo.Class_FGResourcePack varODownLoadResourceFinish)
         {
             InitializeComponent();
 
-            _ResourcePackFinishList = ResourcePackDownLoadList;
+            _ResourcePackFinishList = ResourcePackFinishList;
 
             // The XAML binds Tag and Header to this object, so the click handlers read the pack
             // back from Tag.
