@@ -26,7 +26,7 @@ namespace belraNo
 
         private void btnConfirm_Click(object sender, RoutedEventArgs e)
         {
-            IsDeleteFile();
+            ReadDeleteFileChoice();
 
             Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Ok;
 
@@ -54,7 +54,7 @@ namespace belraNo
             {
                 case Key.Y:
                     {
-                        IsDeleteFile();
+                        ReadDeleteFileChoice();
                         Class_Message.ResultDefault = CustomMsgEnum.MsgResult.Ok;
                         this.DialogResult = true;
                     }
@@ -68,7 +68,7 @@ namespace belraNo
             }
         }
 
-        private void IsDeleteFile()
+        private void ReadDeleteFileChoice()
         {
             if (DeleteFile.IsChecked == true)
                 BIsDeleteFile = true;
