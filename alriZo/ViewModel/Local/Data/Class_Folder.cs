@@ -28,8 +28,8 @@ namespace alriZo.ViewModel.Local.Data
                 _folders = new Class_FolderList();
         }
         /// <param name="node">原对象</param>
-        /// <param stylect="Product">项目类型</param>
-        /// <param stylect="initialize">是否创建</param>
+        /// <param name="product">项目类型</param>
+        /// <param name="initialize">是否创建</param>
         public Class_Folder(Class_Node node, Pro_Duct product, bool initialize)
             : this()
         {
@@ -42,7 +42,7 @@ namespace alriZo.ViewModel.Local.Data
         /// 下载获取主题
         /// </summary>
         /// <param name="folderList"></param>
-        /// <param stylect="level"></param>
+        /// <param name="level"></param>
         public Class_Folder(Class_FolderList folderList, Pro_Level level)
             : this()
         {
@@ -119,8 +119,8 @@ namespace alriZo.ViewModel.Local.Data
         /// 添加主题
         /// </summary>
         /// <param name="folderList"></param>
-        /// <param stylect="product"></param>
-        /// <param stylect="initialize"></param>
+        /// <param name="product"></param>
+        /// <param name="initialize"></param>
         private void Parse(Class_FolderList folderList, Pro_Duct product, bool initialize)
         {
             #region 添加项目名称
@@ -176,7 +176,7 @@ namespace alriZo.ViewModel.Local.Data
         /// 下载添加主题
         /// </summary>
         /// <param name="folderList"></param>
-        /// <param stylect="level"></param>
+        /// <param name="level"></param>
         private void Parse(Class_FolderList folderList, Pro_Level level)
         {
             GetLevel(level);
