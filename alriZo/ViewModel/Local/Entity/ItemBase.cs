@@ -493,10 +493,10 @@ namespace alriZo.ViewModel.Local.Entity
             {
                 // A param that is not an ItemBase gives null here, and reading ItemType then
                 // throws.
-                ItemBase _item = param as ItemBase;
+                ItemBase item = param as ItemBase;
                 // The type text picks the list to update; an unknown type updates no list, but the
                 // local store is still saved.
-                switch (_item.ItemType)
+                switch (item.ItemType)
                 {
                     case "专题":
                         alriZoList.SpecialList.UpdateResource(param as ItemBase);
@@ -523,8 +523,8 @@ namespace alriZo.ViewModel.Local.Entity
         {
             try
             {
-                ItemBase _item = param as ItemBase;
-                switch (_item.ItemType)
+                ItemBase item = param as ItemBase;
+                switch (item.ItemType)
                 {
                     case "专题":
                         alriZoList.SpecialList.DeleteResource(param as ItemBase);
