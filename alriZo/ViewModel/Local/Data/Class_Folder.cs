@@ -35,8 +35,7 @@ namespace alriZo.ViewModel.Local.Data
         {
             // Parse inserts the product folder into node.Folders; this instance's own fields stay
             // at their constructor defaults.
-            Class_FolderList folderList = node.Folders;
-            Parse(folderList, product, initialize);
+            Parse(node.Folders, product, initialize);
         }
         /// <summary>
         /// 下载获取主题
@@ -350,8 +349,7 @@ namespace alriZo.ViewModel.Local.Data
                 // are not filtered here.
                 if (detail.ProLevelID == parentFolder.ItemID)
                 {
-                    Class_File fl = new Class_File(info, detail);
-                    files.Add(fl);
+                    files.Add(new Class_File(info, detail));
                 }
             }
         }
@@ -389,24 +387,24 @@ namespace alriZo.ViewModel.Local.Data
             try
             {
                 // param must be an ItemBase; any other value fails at the state assignment below.
-                ItemBase group = param as ItemBase;
+                ItemBase item = param as ItemBase;
 
 
-                group.ItemState = ItemStateEnum.ItemState.DOWNLOADING;
+                item.ItemState = ItemStateEnum.ItemState.DOWNLOADING;
                 // An ItemType other than the three listed still leaves the item marked DOWNLOADING
                 // and still saves LocalStore.
-                switch (group.ItemType)
+                switch (item.ItemType)
                 {
                     case "专题":
-                        alriZoList.SpecialList.DownloadResource(group);
+                        alriZoList.SpecialList.DownloadResource(item);
                         alriZoList.SpecialList.Save();
                         break;
                     case "主题":
-                        alriZoList.SubjectList.DownloadResource(group);
+                        alriZoList.SubjectList.DownloadResource(item);
                         alriZoList.SubjectList.Save();
                         break;
                     case "普通":
-                        alriZoList.GeneralList.DownloadResource(group);
+                        alriZoList.GeneralList.DownloadResource(item);
                         alriZoList.GeneralList.Save();
                         break;
                 }
