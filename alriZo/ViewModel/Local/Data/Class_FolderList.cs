@@ -117,8 +117,7 @@ namespace alriZo.ViewModel.Local.Data
                     Pro_Level varLevel = Pro_Level.GetLevel(levelList, varFolder.ItemID);
                     if(varLevel != null)
                     {
-                        List<Pro_Detail> detailList1 = Class_FileList.CheckDifferent(varFolder, product.ProductDetail);
-                        product.ProductDetail = detailList1;
+                        product.ProductDetail = Class_FileList.CheckDifferent(varFolder, product.ProductDetail);
 
                         // Subfolders are checked recursively against the same product, and the
                         // product returned replaces the current one.
@@ -128,10 +127,9 @@ namespace alriZo.ViewModel.Local.Data
                     else
                     {
                         //在文件夹下
-                        Boolean flag = BaseIO.DeleteDirectory(varFolder.ItemLocation);
                         // If the directory cannot be deleted, the entry is kept and marked
                         // Invalid.
-                        if(flag)
+                        if(BaseIO.DeleteDirectory(varFolder.ItemLocation))
                             folderList.Remove(varFolder);
                         else
                             varFolder.ItemState = ItemStateEnum.ItemState.Invalid;
@@ -142,7 +140,7 @@ namespace alriZo.ViewModel.Local.Data
             {
                 // The original exception is replaced by one that keeps only its message, so the
                 // stack trace and exception type are lost.
-                throw new Exception(ex.Message.ToString());
+                throw new Exception(ex.Message);
             }
             return product;
         }
@@ -200,23 +198,23 @@ namespace alriZo.ViewModel.Local.Data
             Class_FolderList returnFolder = new Class_FolderList();
             foreach (Class_Folder outFolder in this)
             {
-                bool isTrue = false;
+                bool matches = false;
                 if (!itemState.HasValue)
                 {
                     if (outFolder.ItemID == productID.Value)
-                        isTrue = true;
+                        matches = true;
                 }
                 else if (!productID.HasValue)
                 {
                     if (outFolder.ItemState.Equals(itemState.Value))
-                        isTrue = true;
+                        matches = true;
                 }
                 else
                 {
                     if (outFolder.ItemState.Equals(itemState.Value) && productID.Value == outFolder.ItemID)
-                        isTrue = true;
+                        matches = true;
                 }
-                if (isTrue)
+                if (matches)
                 {
                     returnFolder.Add(outFolder);
                     // When foundStop is set, at most one folder is returned.
