@@ -292,11 +292,9 @@ namespace alriZo.ViewModel.Local.Data
         /// <param name="resource"></param>
         public object UpdateResource(Resource resource)
         {
-            Resource newResource = resource;
-            Pro_Duct newProduct = UpdateProduct(resource);
-            newResource.ProductData = newProduct;
+            resource.ProductData = UpdateProduct(resource);
 
-            return newResource;
+            return resource;
         }   
         /// <summary>
         /// 修改资源
@@ -399,21 +397,21 @@ namespace alriZo.ViewModel.Local.Data
         /// <returns></returns>
         protected virtual bool Save(string file)
         {
-            bool v = true;
+            bool saved = true;
             try
             {
-                v = BaseXML.BinarySerialize(file, Nodes);
+                saved = BaseXML.BinarySerialize(file, Nodes);
             }
             catch
             {
-                v = false;
+                saved = false;
             }
             if (Saved != null)
             {
                 EventArgs e = new EventArgs();
                 Saved(this, e);
             }
-            return v;
+            return saved;
         }
 
         #endregion 
@@ -493,7 +491,7 @@ namespace alriZo.ViewModel.Local.Data
             {
                 foreach (Class_File file in node.Files)
                 {
-                    item = file as ItemBase;
+                    item = file;
                     if (item.ItemState == ItemStateEnum.ItemState.Deleting)
                     {
                         if (!deleteResource.Contains(item))
@@ -515,7 +513,7 @@ namespace alriZo.ViewModel.Local.Data
             {
                 foreach (Class_Folder folder in node.Folders)
                 {
-                    item = folder as ItemBase;
+                    item = folder;
                     if (item.ItemState == ItemStateEnum.ItemState.Deleting)
                     {
                         if (!deleteResource.Contains(item))
@@ -704,12 +702,12 @@ namespace alriZo.ViewModel.Local.Data
                 alriZoList.LocalStore.RemoveResource(fileList);
                 alriZoList.UserList.RemoveResource(fileList);
             }
-            bool bo = true;
+            bool deleted = true;
             if (item.ItemLocation != null && item.ItemLocation != "" && item.ItemSource != FileSourceEnum.FileSource.WebResource && deleteRecord)
             {
-                bo = DeleteItem(item);
+                deleted = DeleteItem(item);
             }
-            if (bo)
+            if (deleted)
                 DeleteRecord(item);
         }
 
@@ -777,19 +775,19 @@ namespace alriZo.ViewModel.Local.Data
         /// <returns></returns>
         private bool DeleteItem(ItemBase item)
         {
-            bool bo = true;
+            bool deleted = true;
             try
             {
                 if (item.IsProfile)
-                    bo = BaseIO.DeleteDirectory(item.ItemLocation);
+                    deleted = BaseIO.DeleteDirectory(item.ItemLocation);
                 else
-                    bo = BaseIO.DeleteFile(item.ItemLocation);
+                    deleted = BaseIO.DeleteFile(item.ItemLocation);
             }
             catch
             {
-                bo = false;
+                deleted = false;
             }
-            return bo;
+            return deleted;
         }
 
         /// <summary>
@@ -845,12 +843,12 @@ namespace alriZo.ViewModel.Local.Data
             }
 
             Class_FolderList folderList = null;
-            Class_FileList fileList0 = null;
+            Class_FileList folderFiles = null;
             if (item.BaseType == FileTypeEnum.FileSystemObjectType.Folder)
             {
                 Class_Folder folder = item as Class_Folder;
                 folderList = folder.Folders;
-                fileList0 = folder.Files;
+                folderFiles = folder.Files;
             }
 
             if (folderList != null)
@@ -858,8 +856,8 @@ namespace alriZo.ViewModel.Local.Data
                 Class_FileList subFileList = GetFileList(folderList);
                 fileList.AddRange(subFileList);
             }
-            if (fileList0 != null && fileList0.Count > 0)
-                fileList.AddRange(fileList0);
+            if (folderFiles != null && folderFiles.Count > 0)
+                fileList.AddRange(folderFiles);
 
             return fileList;
         }
