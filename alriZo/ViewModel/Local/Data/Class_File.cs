@@ -426,8 +426,7 @@ namespace alriZo.ViewModel.Local.Data
         {
             // This is a field-by-field copy under a new identity; event handlers and cached
             // commands are not carried over.
-            Class_File item = CopyItem();
-            return item;
+            return CopyItem();
         }
         #endregion
     }
