@@ -33,7 +33,7 @@ namespace alriZo.PageUI
                 alriZoList.GeneralList.Load();
             }
 
-            InitData(((Class_Product)alriZoList.GeneralList).Nodes);
+            InitData(alriZoList.GeneralList.Nodes);
 
             this._reLoad = false;
         }

@@ -58,7 +58,7 @@ namespace alriZo.PageUI
                 alriZoList.SpecialList.Load();
             }
 
-            this.InitData(((Class_Product)alriZoList.SpecialList).Nodes, this._courseID);
+            this.InitData(alriZoList.SpecialList.Nodes, this._courseID);
             this._reLoad = false;
         }
 
@@ -127,7 +127,7 @@ namespace alriZo.PageUI
                 // This reload also runs when the import was refused because another one was
                 // running.
                 alriZoList.SpecialList.Load();
-                this.InitData(((Class_Product)alriZoList.SpecialList).Nodes, this._courseID);
+                this.InitData(alriZoList.SpecialList.Nodes, this._courseID);
                 this._reLoad = false;
             }
         }

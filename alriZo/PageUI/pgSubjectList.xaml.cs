@@ -32,7 +32,7 @@ namespace alriZo.PageUI
                 alriZoList.SubjectList.Load();
             }
 
-            InitData(((Class_Product)alriZoList.SubjectList).Nodes);
+            InitData(alriZoList.SubjectList.Nodes);
             // Clearing the flag means a later Loaded event, such as on returning to the page,
             // skips the reload unless Load(true) is called again.
             _reLoad = false;

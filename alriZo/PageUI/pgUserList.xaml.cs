@@ -73,7 +73,7 @@ namespace alriZo.PageUI
             }
 
             // Binds the tree to the product's nodes whether or not a reload happened.
-            InitData(((Class_Product)alriZoList.UserList).Nodes);
+            InitData(alriZoList.UserList.Nodes);
 
             // _reLoad is cleared only when no search is pending. With keywords it stays set, so
             // the next Loaded reloads again. The search runs on a new thread so the UI thread is
