@@ -19,7 +19,7 @@ namespace alriZo.PageUI
         /// from its source before binding the tree.
         /// </summary>
         private bool _reLoad = false;
-        private Class_Node _storeNode = null;
+        private Class_Node _selectedNode = null;
         private string _keyWords = string.Empty;
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace alriZo.PageUI
                 // IsShowStore picks the import kind. Store nodes get the local import, which saves
                 // both the general list and the local store. Other nodes get the user import,
                 // which saves only the user list.
-                if (_storeNode.IsShowStore)
+                if (_selectedNode.IsShowStore)
                 {
                     winLocalImport win = new winLocalImport();
 
@@ -112,7 +112,7 @@ namespace alriZo.PageUI
                 }
                 else
                 {
-                    winUserImport win = new winUserImport(_storeNode);
+                    winUserImport win = new winUserImport(_selectedNode);
 
                     if (win.ShowDialog().Value)
                     {
@@ -135,11 +135,11 @@ namespace alriZo.PageUI
         {
             if (sender != null)
             {
-                _storeNode = sender as Class_Node;
+                _selectedNode = sender as Class_Node;
                 // A selected node shows exactly one add button. Both buttons use btnAddFile_Click,
                 // which branches on the same IsShowStore flag.
-                btnUserAdd.Visibility = _storeNode.IsShowStore ? Visibility.Collapsed : Visibility.Visible;
-                btnAddFile.Visibility = _storeNode.IsShowStore ? Visibility.Visible : Visibility.Collapsed;
+                btnUserAdd.Visibility = _selectedNode.IsShowStore ? Visibility.Collapsed : Visibility.Visible;
+                btnAddFile.Visibility = _selectedNode.IsShowStore ? Visibility.Visible : Visibility.Collapsed;
             }
             else
             {
