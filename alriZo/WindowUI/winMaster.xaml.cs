@@ -646,8 +646,7 @@ namespace alriZo.WindowUI
         {
             // Converts the picker's System.Drawing colour to a WPF brush channel by channel, alpha
             // included.
-            SolidColorBrush scb = new SolidColorBrush(new System.Windows.Media.Color() { A = varucolor.ForeColor.A, G = varucolor.ForeColor.G, R = varucolor.ForeColor.R, B = varucolor.ForeColor.B });
-            return scb;
+            return new SolidColorBrush(new System.Windows.Media.Color() { A = varucolor.ForeColor.A, G = varucolor.ForeColor.G, R = varucolor.ForeColor.R, B = varucolor.ForeColor.B });
         }//End f
 
         #endregion
@@ -665,7 +664,7 @@ namespace alriZo.WindowUI
                 // The label text is read from the second child (index 1) of the item's StackPanel,
                 // after the 16-pixel Border. The case labels must match the XAML Label text
                 // exactly, or the default branch runs.
-                string selText = VisualTreeHelper.GetChild((DependencyObject)((cmbSelectionNode.SelectedItem as System.Windows.Controls.ComboBoxItem).Content as System.Windows.Controls.Panel), 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
+                string selText = VisualTreeHelper.GetChild((cmbSelectionNode.SelectedItem as System.Windows.Controls.ComboBoxItem).Content as System.Windows.Controls.Panel, 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
                 switch (selText)
                 {
                     case "长方形":
@@ -693,7 +692,7 @@ namespace alriZo.WindowUI
         {
             if (cmbAllNode.SelectedValue != null)
             {
-                string selText = VisualTreeHelper.GetChild((DependencyObject)((cmbAllNode.SelectedItem as System.Windows.Controls.ComboBoxItem).Content as System.Windows.Controls.Panel), 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
+                string selText = VisualTreeHelper.GetChild((cmbAllNode.SelectedItem as System.Windows.Controls.ComboBoxItem).Content as System.Windows.Controls.Panel, 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
                 switch (selText)
                 {
                     case "长方形":
@@ -721,7 +720,7 @@ namespace alriZo.WindowUI
         {
             if (cmbLinks.SelectedValue != null)
             {
-                string selText = VisualTreeHelper.GetChild((DependencyObject)((cmbLinks.SelectedItem as System.Windows.Controls.ComboBoxItem).Content as System.Windows.Controls.Panel), 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
+                string selText = VisualTreeHelper.GetChild((cmbLinks.SelectedItem as System.Windows.Controls.ComboBoxItem).Content as System.Windows.Controls.Panel, 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
 
                 switch (selText)
                 {
@@ -767,7 +766,7 @@ namespace alriZo.WindowUI
         {
             if (cmbBackground.SelectedValue != null)
             {
-                string selText = VisualTreeHelper.GetChild((DependencyObject)((cmbBackground.SelectedItem as ComboBoxItem).Content as System.Windows.Controls.Panel), 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
+                string selText = VisualTreeHelper.GetChild((cmbBackground.SelectedItem as ComboBoxItem).Content as System.Windows.Controls.Panel, 1).GetValue(System.Windows.Controls.ContentControl.ContentProperty).ToString();
                 switch (selText)
                 {
                     case "蝴蝶":
