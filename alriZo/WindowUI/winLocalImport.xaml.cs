@@ -338,8 +338,7 @@ namespace alriZo.WindowUI
         /// </summary>
         private void Folder_Enter()
         {
-            Class_Computer file = this._currentFolder;
-            this.listView.ItemsSource = this.computer.GetSubItems(file, true);
+            this.listView.ItemsSource = this.computer.GetSubItems(this._currentFolder, true);
             // _lastFolder is always the deepest folder entered, and Return lists its parent.
             this._levelDepth++;
             this._lastFolder = this._currentFolder;
@@ -352,17 +351,17 @@ namespace alriZo.WindowUI
         {
             if (this._levelDepth > 0)
             {
-                Class_Computer file = this._lastFolder;
+                Class_Computer folder = this._lastFolder;
                 // Example: select R, enter A (depth 1), then enter B (depth 2, last B). Return
                 // lists A and sets depth 1, last A. A second Return lists R and sets depth 0,
                 // which disables Return.
-                this.listView.ItemsSource = this.computer.GetSubItems(file.ParentNode, true);
+                this.listView.ItemsSource = this.computer.GetSubItems(folder.ParentNode, true);
                 this._levelDepth--;
                 if (this._levelDepth > 0)
                 {
                     this.btnReturn.IsEnabled = true;
                     // This steps one level up, so the next Return shows the level above.
-                    this._lastFolder = file.ParentNode;
+                    this._lastFolder = folder.ParentNode;
                 }
                 else
                 {
