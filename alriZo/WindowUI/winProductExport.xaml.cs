@@ -162,10 +162,8 @@ namespace alriZo.WindowUI
         /// <returns></returns>
         private string ExeOutport()
         {
-            string output = _outputDirectory;
             string unit = "";
             string gunit = "";
-            List<long> produceID = _selectedCourseID;
             // 同一班级学期的产品收在一起，每组压缩一次（逐个压缩时同名的压缩包会被后一个覆盖）
             Dictionary<string, List<FileInfo>> groups = new Dictionary<string, List<FileInfo>>();
             List<FileInfo> infos = null;
@@ -174,12 +172,11 @@ namespace alriZo.WindowUI
                 Class_Folder info = (Class_Folder)listViewCourse.Items[i];
 
                 gunit = info.GroupField;
-                string names = gunit.Replace("[", "");
-                unit = names.Replace("]", "");
+                unit = gunit.Replace("[", "").Replace("]", "");
                 if (gunit != "全班级[全学期]")
                 {
                     // 只导出勾选的班级分组中的产品
-                    if (produceID.Contains(info.ItemID))
+                    if (_selectedCourseID.Contains(info.ItemID))
                     {
                         if (!groups.TryGetValue(unit, out infos))
                             groups[unit] = infos = new List<FileInfo>();
