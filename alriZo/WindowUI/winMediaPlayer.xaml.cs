@@ -44,7 +44,7 @@ namespace alriZo.WindowUI
             }
             catch (Exception e)
             {
-                Class_Message.ShowDialog("初始化播放器：\r\n" + e.Message.ToString(), "播放器", CustomMsgEnum.MsgBtn.BtnOk);
+                Class_Message.ShowDialog("初始化播放器：\r\n" + e.Message, "播放器", CustomMsgEnum.MsgBtn.BtnOk);
                 // Returning here leaves RootGrid without the player row or control.
                 return;
             }

@@ -202,8 +202,7 @@ namespace alriZo.WindowUI
             string oldPassword = EncrytionUser.GetMD5(pbOldPassword.Password);
 
             //检查输入的旧密码是否与本地密文匹配
-            bool check = CheckInputValidate(username, oldPassword);
-            if (!check)
+            if (!CheckInputValidate(username, oldPassword))
             {
                 pbOldPassword.Password = "";
                 pbOldPassword.Focus();
