@@ -18,7 +18,7 @@ namespace alriZo.ViewModel.common
         public WaitWinClose waitclose;
         public void CreateThread(List<string> originsource)
         {
-            Thread th = new Thread(IsDescompressed) { Priority = ThreadPriority.AboveNormal };
+            Thread th = new Thread(ImportSpecialFiles) { Priority = ThreadPriority.AboveNormal };
             th.Start(originsource);
         }
 
@@ -26,7 +26,7 @@ namespace alriZo.ViewModel.common
         /// 解压有权限的专题文件，并合并到用户的专题文件
         /// </summary>
         /// <param name="obsource"></param>
-        private void IsDescompressed(object obsource)
+        private void ImportSpecialFiles(object obsource)
         {
             var originsource = obsource as List<string>;
             //获得当前用户权限
@@ -48,7 +48,7 @@ namespace alriZo.ViewModel.common
                 //用来获得当前用户所有权限，格式【1，2，3】,通用教师用书对应1
                 List<string> ListAuthority = strAuthority.Split(',').ToList();
                 //获得权限name
-                var varListAuthority = GetCataloge(ListAuthority);
+                var allowedCatalogs = GetCataloge(ListAuthority);
                 /////有权限才能解压文件
 
                 if (ListAuthority.Count > 0)
@@ -85,9 +85,9 @@ namespace alriZo.ViewModel.common
                                     foreach (var itemnode in item.Nodes)
                                     {
                                         //通过章节名字来判断是否移除
-                                        if (varListAuthority.Contains(itemnode.NodeName))
+                                        if (allowedCatalogs.Contains(itemnode.NodeName))
                                         {
-                                            NewMethodNode(itemnode, folderpath);
+                                            ReplaceNodePaths(itemnode, folderpath);
                                         }
                                         else
                                         {
@@ -135,7 +135,7 @@ namespace alriZo.ViewModel.common
 
         }
 
-        private void NewMethodNode(Local.Data.Class_Node item, string rpath)
+        private void ReplaceNodePaths(Local.Data.Class_Node item, string rpath)
         {
             if (item.Files.Count > 0)
             {
@@ -152,7 +152,7 @@ namespace alriZo.ViewModel.common
                 List<Local.Data.Class_Folder> varListFolder = new List<Local.Data.Class_Folder>();
                 foreach (Local.Data.Class_Folder folder_item in item.Folders)
                 {
-                    if (NewMethodFolder(folder_item, rpath))
+                    if (ShouldRemoveFolder(folder_item, rpath))
                     {
                         varListFolder.Add(folder_item);
                     }
@@ -166,7 +166,7 @@ namespace alriZo.ViewModel.common
             {
                 foreach (Local.Data.Class_Node itemnode in item.Nodes)
                 {
-                    NewMethodNode(itemnode, rpath);
+                    ReplaceNodePaths(itemnode, rpath);
                 }
             }
         }
@@ -177,13 +177,13 @@ namespace alriZo.ViewModel.common
         /// <param name="_folder_item"></param>
         /// <param name="rpath"></param>
         /// <returns></returns>
-        private bool NewMethodFolder(Local.Data.Class_Folder _folder_item, string rpath)
+        private bool ShouldRemoveFolder(Local.Data.Class_Folder _folder_item, string rpath)
         {
             if (_folder_item.IsProfile)
             {
                 if (LocalFiles(folderpath).Contains(_folder_item.ItemName))
                 {
-                    NewMethodReplace(_folder_item, rpath);
+                    ReplaceFolderPaths(_folder_item, rpath);
 
                 }
                 else
@@ -193,7 +193,7 @@ namespace alriZo.ViewModel.common
             }
             else
             {
-                NewMethodReplace(_folder_item, rpath);
+                ReplaceFolderPaths(_folder_item, rpath);
             }
             return false;
         }
@@ -202,7 +202,7 @@ namespace alriZo.ViewModel.common
         /// </summary>
         /// <param name="_folder_item"></param>
         /// <param name="rpath"></param>
-        private void NewMethodReplace(Local.Data.Class_Folder _folder_item, string rpath)
+        private void ReplaceFolderPaths(Local.Data.Class_Folder _folder_item, string rpath)
         {
             if (_folder_item.IconLocation != null)
             {
@@ -222,7 +222,7 @@ namespace alriZo.ViewModel.common
             {
                 for (int i = 0; i < _folder_item.Folders.Count; i++)
                 {
-                    if (NewMethodFolder(_folder_item.Folders[i], rpath))
+                    if (ShouldRemoveFolder(_folder_item.Folders[i], rpath))
                     {
                         _folder_item.Folders.Remove(_folder_item.Folders[i]);
                         i--;
