@@ -37,7 +37,7 @@ namespace alriZo.ViewModel
         //服务器更新信息路径
         static string serverpath = "";
         /// <summary>
-        /// Public static flag that the shown code never reads or writes.
+        /// Not read or written anywhere; the import guard is Class_UpVer.isclosestate.
         /// </summary>
         public static bool isclosestate = true;
 
@@ -192,13 +192,13 @@ namespace alriZo.ViewModel
                 // A null resolver stops the loader from fetching external DTDs or entities.
                 doc.XmlResolver = null;
                 doc.Load(strupdatepath);
-                XmlNode localversion = null;
+                XmlNode versionNode = null;
                 try
                 {
                     // A missing version node makes InnerText throw a NullReferenceException. The
                     // catch then falls back to the exe's file version.
-                    localversion = doc.SelectSingleNode("Alrizo/version");
-                    localVersion = localversion.InnerText.Trim().ToString();
+                    versionNode = doc.SelectSingleNode("Alrizo/version");
+                    localVersion = versionNode.InnerText.Trim();
                     return localVersion;
                 }
                 catch
@@ -244,10 +244,10 @@ namespace alriZo.ViewModel
             try
             {
                 doc.Load(varstrpath);
-                XmlNode localversion = doc.SelectSingleNode("Alrizo/need");
-                if (localversion != null)
+                XmlNode needNode = doc.SelectSingleNode("Alrizo/need");
+                if (needNode != null)
                 {
-                    return localversion.InnerText;
+                    return needNode.InnerText;
                 }
                 else
                     return "unkowned";
@@ -266,11 +266,11 @@ namespace alriZo.ViewModel
             try
             {
                 doc.Load(serverpath);
-                XmlNode serverversion = null;
-                serverversion = doc.SelectSingleNode("Alrizo/version");
-                if (serverversion != null)
+                XmlNode versionNode = null;
+                versionNode = doc.SelectSingleNode("Alrizo/version");
+                if (versionNode != null)
                 {
-                    serverVersion = serverversion.InnerText.Trim().ToString();
+                    serverVersion = versionNode.InnerText.Trim();
                 }
                 else
                 {
@@ -284,7 +284,7 @@ namespace alriZo.ViewModel
                 if (description != null)
                 {
                     string strdescription = "";
-                    strdescription = description.InnerText.Trim().ToString();
+                    strdescription = description.InnerText.Trim();
                 }
             }
             catch
