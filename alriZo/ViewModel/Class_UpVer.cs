@@ -177,7 +177,7 @@ namespace alriZo.ViewModel
                 try
                 {
                     xnode = xd.SelectSingleNode("Alrizo/version");
-                    return xnode.InnerText.Trim().ToString();
+                    return xnode.InnerText.Trim();
                 }
                 catch
                 {
@@ -245,7 +245,7 @@ namespace alriZo.ViewModel
 
                 if (xnodeVersion != null)
                 {
-                    verStr = xnodeVersion.InnerText.Trim().ToString();
+                    verStr = xnodeVersion.InnerText.Trim();
                 }
                 else
                 {
@@ -256,8 +256,8 @@ namespace alriZo.ViewModel
                 xnode = xd.SelectSingleNode("Alrizo/description");
                 if (xnode != null)
                 {
-                    string fdf = "";
-                    fdf = xnode.InnerText.Trim().ToString();
+                    string description = "";
+                    description = xnode.InnerText.Trim();
                 }
             }
             catch
