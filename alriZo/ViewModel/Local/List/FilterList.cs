@@ -46,8 +46,8 @@ namespace alriZo.ViewModel.Local.List
                         ifilter.Value = filter.Element("Value").Value;
                         string va = filter.Element("Value").Value;
                         // For example, "*.DOC|*.Txt" gives ".doc" and ".txt" in allFilter.
-                        string[] bc = va.ToLower().Replace("*.", ".").Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
-                        allFilter.AddRange(bc);
+                        string[] extensions = va.ToLower().Replace("*.", ".").Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
+                        allFilter.AddRange(extensions);
                         fileFilter.Add(ifilter);
                     }
                 }
@@ -107,31 +107,31 @@ namespace alriZo.ViewModel.Local.List
         public FileTypeEnum.iYourFileType GetFileType(string varSFileName)
         {
             // Any result not listed below stays as Document.
-            FileTypeEnum.iYourFileType document = FileTypeEnum.iYourFileType.Document;
+            FileTypeEnum.iYourFileType fileType = FileTypeEnum.iYourFileType.Document;
             string strFileExt = GetProductType(varSFileName);
 
             switch (strFileExt)
             {
                 case "视频":
-                    document = FileTypeEnum.iYourFileType.Video;
+                    fileType = FileTypeEnum.iYourFileType.Video;
                     break;
                 case "音频":
-                    document = FileTypeEnum.iYourFileType.Audio;
+                    fileType = FileTypeEnum.iYourFileType.Audio;
                     break;
                 case "图片":
-                    document = FileTypeEnum.iYourFileType.Picture;
+                    fileType = FileTypeEnum.iYourFileType.Picture;
                     break;
                 case "文档":
-                    document = FileTypeEnum.iYourFileType.Text;
+                    fileType = FileTypeEnum.iYourFileType.Text;
                     break;
                 case "课件":
-                    document = FileTypeEnum.iYourFileType.Document;
+                    fileType = FileTypeEnum.iYourFileType.Document;
                     break;
                 case "其他":
-                    document = FileTypeEnum.iYourFileType.Other;
+                    fileType = FileTypeEnum.iYourFileType.Other;
                     break;
             }
-            return document;
+            return fileType;
         }
         /// <summary>
         /// 获得每个文件类型对应的图标
