@@ -86,8 +86,8 @@ namespace alriZo.ViewModel.Local.Computer
         {
             // The returned root is not shown itself. It holds the single computer node, which
             // holds the drives.
-            Class_Computer computer2 = new Class_Computer();
-            computer2.Children = new BaseCollection<Class_Computer>();
+            Class_Computer root = new Class_Computer();
+            root.Children = new BaseCollection<Class_Computer>();
             Class_Computer computer;
             string mySpecialFolderVolumeLabel = Class_SystemIcon.GetDisplayName(Environment.SpecialFolder.MyComputer);
             string mySpecialFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
@@ -95,8 +95,8 @@ namespace alriZo.ViewModel.Local.Computer
             // The node has no children yet, so the reload this triggers does nothing. The drives
             // below load their own folders.
             computer.IsExpanded = true;
-            computer2.Children.Add(computer);
-            computer.ParentNode = computer2;
+            root.Children.Add(computer);
+            computer.ParentNode = root;
             string driveType = "驱动器";
             foreach (DriveInfo info in DriveInfo.GetDrives())
             {
@@ -152,7 +152,7 @@ namespace alriZo.ViewModel.Local.Computer
                 // have content.
                 this.LoadChildren(item, false, false);
             }
-            return computer2;
+            return root;
         }
 
         private void LoadChildren(Class_Computer varObNode, bool varBGrandChild, bool varBLoadFile)
