@@ -38,7 +38,7 @@ namespace alriZo.ViewModel.Common
 			{
 				return new Thickness(0.0);
 			}
-			return new Thickness(this.MarginLeft + this.Indent * (double)TreeViewItemExt.GetDepth(treeViewItem), 0.0, 0.0, 0.0);
+			return new Thickness(this.MarginLeft + this.Indent * TreeViewItemExt.GetDepth(treeViewItem), 0.0, 0.0, 0.0);
 		}
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{

@@ -178,7 +178,7 @@ namespace alriZo.ViewModel.Local.List
             // the node.
             Class_File item = (Class_File)file.Clone();
             alriZoList.LocalStore.AddFiles(item);
-            foreach (Class_Node node in (Collection<Class_Node>)Nodes)
+            foreach (Class_Node node in Nodes)
             {
                 // Node names are matched case-insensitively. A file whose type matches no node is
                 // still added to LocalStore but appears in no node.
