@@ -25,8 +25,7 @@ namespace alriZo.ViewModel
             int vardescription = 0;
             // The flags returned through the out parameter are discarded, and only the boolean
             // result is used; the reserved argument is passed as zero.
-            bool blIsConnected = InternetGetConnectedState(out vardescription, 0);
-            return blIsConnected;
+            return InternetGetConnectedState(out vardescription, 0);
 
         }      
     }

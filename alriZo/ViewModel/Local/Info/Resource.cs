@@ -136,8 +136,7 @@ namespace alriZo.ViewModel.Local.Info
         /// <returns></returns>
         private Pro_Duct ParseProduct(List<Pro_Node> proNode, DataTable dataTable1, DataTable dataTable2, DataTable dataTable3, DataTable dataTable4)
         {
-            Pro_Duct pro = new Pro_Duct(proNode, dataTable1, dataTable2, dataTable3, dataTable4);
-            return pro;
+            return new Pro_Duct(proNode, dataTable1, dataTable2, dataTable3, dataTable4);
         }
         /// <summary>
         /// 补充
