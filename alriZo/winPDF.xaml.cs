@@ -17,7 +17,7 @@ namespace alriZo
     {
         /// <summary>
         /// Path passed to the constructor; the file is opened only once the window has loaded, so a
-        /// path that names no file fails in MainWindow_Loaded, not here.
+        /// path that names no file fails in winPDF_Loaded, not here.
         /// </summary>
         string _filePath;
         /// <summary>
@@ -31,7 +31,7 @@ namespace alriZo
         }
 
 
-        DispatcherTimer tmrDownLoadFile = null;
+        DispatcherTimer tmrToolPanel = null;
         /// <summary>
         /// FileInfo throws on a null or malformed path before the window is shown; the title shows
         /// only the file name, without its directory.
@@ -42,11 +42,11 @@ namespace alriZo
             _filePath = filePath;
             FileInfo fileInfo = new FileInfo(_filePath);
             lTitle.Content = fileInfo.Name;
-            this.Loaded += new RoutedEventHandler(MainWindow_Loaded);
-            this.Closed += new EventHandler(MainWindow_Closed);
+            this.Loaded += new RoutedEventHandler(winPDF_Loaded);
+            this.Closed += new EventHandler(winPDF_Closed);
         }
 
-        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        private void winPDF_Loaded(object sender, RoutedEventArgs e)
         {
             // Opening must precede reading TotalPages, or sum and the combo list would be built
             // from an empty panel.
@@ -65,25 +65,25 @@ namespace alriZo
             cmbGoto.SelectedIndex = 0;
             // The timer starts only after the file is open, since each tick queries the panel's
             // page and zoom state.
-            tmrDownLoadFile = new DispatcherTimer();
-            tmrDownLoadFile.Interval = TimeSpan.FromMilliseconds(200);
-            tmrDownLoadFile.Tick += new EventHandler(tmrDownLoadFile_Tick);
-            tmrDownLoadFile.Start();
+            tmrToolPanel = new DispatcherTimer();
+            tmrToolPanel.Interval = TimeSpan.FromMilliseconds(200);
+            tmrToolPanel.Tick += new EventHandler(tmrToolPanel_Tick);
+            tmrToolPanel.Start();
         }
 
         /// <summary>
         /// 窗口关闭时停止计时器
         /// </summary>
-        private void MainWindow_Closed(object sender, EventArgs e)
+        private void winPDF_Closed(object sender, EventArgs e)
         {
-            if (tmrDownLoadFile != null)
-                tmrDownLoadFile.Stop();
+            if (tmrToolPanel != null)
+                tmrToolPanel.Stop();
         }
 
         /**
          * 循环监听toolpanel
          */
-        private void tmrDownLoadFile_Tick(object sender, EventArgs e)
+        private void tmrToolPanel_Tick(object sender, EventArgs e)
         {
             // Polled every 200 ms so the combo text and button states follow scrolling and zooming
             // done inside the panel, which raise no event handled here.
