@@ -24,7 +24,7 @@ namespace alriZo
         /// Page count captured once after the file opens; the tick handler and combo labels rely on
         /// it, so it does not follow any later change to the document.
         /// </summary>
-        int sum = 0;
+        int pageCount = 0;
         internal MoonPdfPanel MoonPdfPanel
         {
             get { return moonPdfPanel; }
@@ -48,16 +48,16 @@ namespace alriZo
 
         private void winPDF_Loaded(object sender, RoutedEventArgs e)
         {
-            // Opening must precede reading TotalPages, or sum and the combo list would be built
+            // Opening must precede reading TotalPages, or pageCount and the combo list would be built
             // from an empty panel.
             moonPdfPanel.OpenFile(_filePath);
-            sum = moonPdfPanel.TotalPages;
+            pageCount = moonPdfPanel.TotalPages;
             List<string> llSource = new List<string>();
             // Items are labelled "page/total", e.g. "3/12", so item index k stands for page k + 1;
             // cmbGoto_SelectionChanged depends on that mapping.
-            for (int i = 1; i <= sum; i++)
+            for (int i = 1; i <= pageCount; i++)
             {
-                string item = i.ToString() + "/" + sum.ToString();
+                string item = i.ToString() + "/" + pageCount.ToString();
                 llSource.Add(item);
             }
             cmbGoto.ItemsSource = llSource;
@@ -88,7 +88,7 @@ namespace alriZo
             // Polled every 200 ms so the combo text and button states follow scrolling and zooming
             // done inside the panel, which raise no event handled here.
             int index = moonPdfPanel.GetCurrentPageNumber();
-            cmbGoto.Text = index.ToString() + "/" + sum.ToString();//循环设置当前页经
+            cmbGoto.Text = index.ToString() + "/" + pageCount.ToString();//循环设置当前页经
             if (index == 1)
             {
                 btnBegin.Opacity = 0.5;
@@ -105,7 +105,7 @@ namespace alriZo
             }
             // With a single-page document both this check and the page-1 check match, so all four
             // navigation buttons are disabled.
-            if (index == sum)
+            if (index == pageCount)
             {
                 btnEnd.Opacity = 0.5;
                 btnEnd.IsEnabled = false;
