@@ -94,22 +94,22 @@ namespace alriZo
                 // '=' makes Substring throw.
                 resourceID = Convert.ToInt32(urlString.Substring(urlString.LastIndexOf('=') + 1, urlString.LastIndexOf('#') - urlString.LastIndexOf('=') - 1));//资源ID
                 sourceList[0] = resourceID;
-                System.Collections.Generic.List<long> listNull = new List<long>();
-                System.Collections.Generic.List<long> listNull2 = new List<long>();
+                System.Collections.Generic.List<long> succeededIDs = new List<long>();
+                System.Collections.Generic.List<long> existingIDs = new List<long>();
                 Class_BGDLResourcePack m_Class_BGDLResourcePack = new Class_BGDLResourcePack();
                 //任务资源包已经添加到下载队列中
-                if (!m_Class_BGDLResourcePack.AddDownLoadResourceTask(sourceList, ref listNull, ref listNull2))
+                if (!m_Class_BGDLResourcePack.AddDownLoadResourceTask(sourceList, ref succeededIDs, ref existingIDs))
                     Common.Class_Message.ShowDialog(string.Format("{0}",Class_BGDLManageObject.StrLastException), "消息提示", 0);
                 else
                 {
                     // When the second list has entries, the pack is reported as already downloaded
                     // or still downloading, and only its first entry is named.
-                    if (listNull2.Count() > 0)
+                    if (existingIDs.Count() > 0)
                     {
-                        if (!Class_BGDLManage.ExistsResourcePackISDLingStatus(listNull2[0].ToString()))
-                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",listNull2[0].ToString() + "的资源包已经成功下载。"), "消息提示", 0);
+                        if (!Class_BGDLManage.ExistsResourcePackISDLingStatus(existingIDs[0].ToString()))
+                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",existingIDs[0].ToString() + "的资源包已经成功下载。"), "消息提示", 0);
                         else
-                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",listNull2[0].ToString() + "的资源包正在下载。"), "消息提示", 0);
+                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",existingIDs[0].ToString() + "的资源包正在下载。"), "消息提示", 0);
                     }
                     else
                         Common.Class_Message.ShowDialog(string.Format("{0}"," 资源包请求成功！\n\r 提示：在下载管理器中可以查看下载进度！"), "消息提示", 0);
@@ -135,7 +135,7 @@ namespace alriZo
             // folder.
             string path = AppDomain.CurrentDomain.BaseDirectory + "Abnormal\\";//错误路径
 
-            int statuexe = e.StatusCode;//错误值
+            int statusCode = e.StatusCode;//错误值
 
             //无法连接到网络
             if (!Class_IsConnected.IsConnected())
@@ -144,7 +144,7 @@ namespace alriZo
                 webBrowser.Url = new Uri(path);
             }
             //-2146697211：DNS查找失败
-            else if (statuexe == -2146697211)
+            else if (statusCode == -2146697211)
             {
                 path += "WebsiteAccessAnomaly.html";
                 webBrowser.Url = new Uri(path);
