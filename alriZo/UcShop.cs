@@ -84,7 +84,7 @@ namespace alriZo
                 //资源请求发出后，不知道用户是否有权限下载，所以提示用户还未登录就下载
                 if (!Class_User.IsLogin)
                 {
-                    Common.Class_Message.ShowDialog(string.Format("{0}", "您还没有正常登录，请登录后在进行下载！"), "消息提示", 0);
+                    Common.Class_Message.ShowDialog(string.Format("{0}", "您还没有正常登录，请登录后在进行下载！"), "消息提示", CustomMsgEnum.MsgBtn.BtnOk);
                     // Returning here also skips the back and forward state update at the end of
                     // this handler.
                     return;
@@ -99,7 +99,7 @@ namespace alriZo
                 Class_BGDLResourcePack m_Class_BGDLResourcePack = new Class_BGDLResourcePack();
                 //任务资源包已经添加到下载队列中
                 if (!m_Class_BGDLResourcePack.AddDownLoadResourceTask(sourceList, ref succeededIDs, ref existingIDs))
-                    Common.Class_Message.ShowDialog(string.Format("{0}",Class_BGDLManageObject.StrLastException), "消息提示", 0);
+                    Common.Class_Message.ShowDialog(string.Format("{0}",Class_BGDLManageObject.StrLastException), "消息提示", CustomMsgEnum.MsgBtn.BtnOk);
                 else
                 {
                     // When the second list has entries, the pack is reported as already downloaded
@@ -107,12 +107,12 @@ namespace alriZo
                     if (existingIDs.Count() > 0)
                     {
                         if (!Class_BGDLManage.ExistsResourcePackISDLingStatus(existingIDs[0].ToString()))
-                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",existingIDs[0].ToString() + "的资源包已经成功下载。"), "消息提示", 0);
+                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",existingIDs[0].ToString() + "的资源包已经成功下载。"), "消息提示", CustomMsgEnum.MsgBtn.BtnOk);
                         else
-                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",existingIDs[0].ToString() + "的资源包正在下载。"), "消息提示", 0);
+                            Common.Class_Message.ShowDialog(string.Format("编号为{0}",existingIDs[0].ToString() + "的资源包正在下载。"), "消息提示", CustomMsgEnum.MsgBtn.BtnOk);
                     }
                     else
-                        Common.Class_Message.ShowDialog(string.Format("{0}"," 资源包请求成功！\n\r 提示：在下载管理器中可以查看下载进度！"), "消息提示", 0);
+                        Common.Class_Message.ShowDialog(string.Format("{0}"," 资源包请求成功！\n\r 提示：在下载管理器中可以查看下载进度！"), "消息提示", CustomMsgEnum.MsgBtn.BtnOk);
                 }
             }
 
