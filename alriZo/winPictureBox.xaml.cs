@@ -19,10 +19,10 @@ namespace alriZo
         public winPictureBox(string filePath)
         {
             InitializeComponent();
-            string filename = System.IO.Path.GetExtension(filePath);
+            string extension = System.IO.Path.GetExtension(filePath);
             // The extension test is case-sensitive, so only a lowercase ".gif" goes to the
             // animated control. Any other file, including ".GIF", is loaded as a still bitmap.
-            if (filename.IndexOf(".gif") > -1)
+            if (extension.IndexOf(".gif") > -1)
             {
                 GifImageLib.GifImage image = new GifImageLib.GifImage();
                 image.Margin = new Thickness(0);
@@ -50,15 +50,15 @@ namespace alriZo
             this.Height = SBox.Height;
 
             //得到图片大小
-            System.Drawing.Image n = System.Drawing.Image.FromFile(filePath);
+            System.Drawing.Image picture = System.Drawing.Image.FromFile(filePath);
             // The pixel size comes from System.Drawing because the WPF image has not been measured
             // yet. Every zoom ratio and label below is taken against this size.
-            PBox.Height = n.Height;
-            PBox.Width = n.Width;
+            PBox.Height = picture.Height;
+            PBox.Width = picture.Width;
             PBox.Width = PBox.Width;
             PBox.Height = PBox.Height;
             // 只取大小，用完即释放，文件不再被占用
-            n.Dispose();
+            picture.Dispose();
         }
 
         #region Initialize window
@@ -414,9 +414,9 @@ namespace alriZo
             try
             {
                 System.Windows.Input.Key key = System.Windows.Input.Key.LeftCtrl;
-                bool cor = System.Windows.Input.Keyboard.IsKeyDown(key);
+                bool ctrlDown = System.Windows.Input.Keyboard.IsKeyDown(key);
 
-                if (cor == true)//动 
+                if (ctrlDown == true)//动 
                 {
                     this.Cursor = System.Windows.Input.Cursors.Hand;
                     IntPtr wpfWindowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
