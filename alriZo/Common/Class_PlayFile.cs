@@ -93,9 +93,7 @@ namespace alriZo.Common
             destFile = Path.Combine(destFile, Path.GetFileNameWithoutExtension(sourceFile));
 
             // The value returned by EncrytionFile.DecryptFile is used as the path to open.
-            string str = EncrytionFile.DecryptFile(sourceFile, destFile, key);
-
-            return str;
+            return EncrytionFile.DecryptFile(sourceFile, destFile, key);
         }
 
         /// <summary>
