@@ -378,7 +378,7 @@ namespace alriZo
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
             };
             //版本更新
@@ -392,7 +392,7 @@ namespace alriZo
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(ex.Message.ToString());
+                    throw new Exception(ex.Message);
                 }
             };
             //注销登录
