@@ -586,7 +586,7 @@ namespace alriZo
         /// <returns></returns>
         private static string IniVersionInfo()
         {
-            // This value is replaced by ReadLocalVersion on the next statement.
+            // This value is replaced by the ReadLocalVersion result two statements below.
             string currentVer = "1.0.0.0000";
             string config = AppDomain.CurrentDomain.BaseDirectory + "Vers.txt";//本地配置文件
 
