@@ -289,17 +289,17 @@ namespace alriZo.Common.UserInfo
         private static bool GetUserInfo(DataSet dsuserinfo)
         {
             bool flag = false;
-            bool flag2 = false;
+            bool foundLocally = false;
             StringBuilder builder = new StringBuilder();
-            long num = 0L;
+            long uid = 0L;
             string nick = string.Empty;
             string passwrod = string.Empty;
             string userAuthority = string.Empty;
             string kindergarten = string.Empty;
-            string str5 = string.Empty;
+            string userKey = string.Empty;
             if (dsuserinfo != null && dsuserinfo.Tables[0].Rows.Count > 0)
             {
-                num = int.Parse(dsuserinfo.Tables[0].Rows[0][0].ToString());
+                uid = int.Parse(dsuserinfo.Tables[0].Rows[0][0].ToString());
                 nick = dsuserinfo.Tables[0].Rows[0][2].ToString();
                 passwrod = dsuserinfo.Tables[0].Rows[0][3].ToString();
                 userAuthority = dsuserinfo.Tables[0].Rows[0][4].ToString();
@@ -311,33 +311,33 @@ namespace alriZo.Common.UserInfo
                     {
                         foreach (UserModel model in list)
                         {
-                            if (model.UID == num)
+                            if (model.UID == uid)
                             {
                                 builder.Append(string.Concat(new object[] { model.UID, "|", model.Nick, "|", model.Passwrod, "|true|", model.UserKey, "|", model.UserAuthority, "|", model.kindergarten, ";" }));
-                                str5 = model.UserKey;
-                                flag2 = true;
+                                userKey = model.UserKey;
+                                foundLocally = true;
                             }
                             else
                             {
                                 builder.Append(string.Concat(new object[] { model.UID, "|", model.Nick, "|", model.Passwrod, "|false|", model.UserKey, "|", model.UserAuthority, "|", model.kindergarten, ";" }));
                             }
                         }
-                        if (!flag2)
+                        if (!foundLocally)
                         {
-                            str5 = GetKey(nick, passwrod);
-                            builder.Append(string.Concat(new object[] { num, "|", nick, "|", passwrod, "|true|", str5, "|", userAuthority, "|", kindergarten, ";" }));
+                            userKey = GetKey(nick, passwrod);
+                            builder.Append(string.Concat(new object[] { uid, "|", nick, "|", passwrod, "|true|", userKey, "|", userAuthority, "|", kindergarten, ";" }));
                         }
                     }
                     else
                     {
-                        str5 = GetKey(nick, passwrod);
-                        builder.Append(string.Concat(new object[] { num, "|", nick, "|", passwrod, "|true|", str5, "|", userAuthority, "|", kindergarten, ";" }));
+                        userKey = GetKey(nick, passwrod);
+                        builder.Append(string.Concat(new object[] { uid, "|", nick, "|", passwrod, "|true|", userKey, "|", userAuthority, "|", kindergarten, ";" }));
                     }
-                    Class_User.UID = num;
+                    Class_User.UID = uid;
                     Class_User.Nick = nick;
                     Class_User.Passwrod = passwrod;
                     Class_User.IsLogin = true;
-                    Class_User.UserKey = str5;
+                    Class_User.UserKey = userKey;
                     Class_User.UserAuthority = userAuthority;
                     Class_User.kindergarten = kindergarten;
                     EncrytionUser.EncryptUsers(builder.ToString(), Paths.UserInfoFile);
