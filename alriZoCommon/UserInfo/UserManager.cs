@@ -422,10 +422,9 @@ namespace alriZo.Common.UserInfo
             Class_User.kindergarten = "";
         }
 
-        private static string GetKey(string userid, string userpass)
+        private static string GetKey(string nick, string userpass)
         {
-            string str = userid.ToString() + userpass.Substring(0, 6);
-            return str;
+            return nick.ToString() + userpass.Substring(0, 6);
         }
     }
 }
