@@ -109,7 +109,6 @@ namespace alriZo.Common.UserInfo
 
         private static void SaveToLocal()
         {
-            string userInfo = string.Empty;
             StringBuilder builder = new StringBuilder();
             bool flag = false;
             List<UserModel> list = ReadLocalUserList();
@@ -204,7 +203,6 @@ namespace alriZo.Common.UserInfo
 
         public static int ModUserPassword(string varSUserName, string varSOldPassword, string varSNewPassword)
         {
-            int num = -1;
             if (RemoteAddress.GetDServiceAddKey().Trim() != "")
             {
                 Class_ServiceEnum.WebState state = Class_ServiceFunction.UserModifyPassword(varSUserName, varSOldPassword, varSNewPassword);
@@ -213,8 +211,7 @@ namespace alriZo.Common.UserInfo
                     updateUserPass(Class_User.UID, varSNewPassword);
                     Class_User.Passwrod = varSNewPassword;
                 }
-                num = (int)state;
-                return num;
+                return (int)state;
             }
             throw new Exception("未检测到网络！密码修改失败！");
         }
