@@ -82,8 +82,8 @@ namespace alriZo.Common.BaseInfo
         static Settings()
         {
             _binaryFormatter = new BinaryFormatter();
-			// The formatter must exist before Load runs, because Load uses it. Swapping these two
-			// lines makes Load throw, and the type then fails to initialize.
+			// The formatter must exist before Load runs, because Load uses it. With these two lines swapped,
+			// Load ignores a saved file, and with no file it throws, so the type fails to initialize.
 			_current = Load();
         }
         /// <summary>
