@@ -52,8 +52,7 @@ namespace alriZo.ViewModel.Download
 
         private static bool ExistsFileRun(string varPath)
         {
-            string path = varPath;
-            System.IntPtr vHandle = _lopen(path, OF_READWRITE | OF_SHARE_DENY_NONE);
+            System.IntPtr vHandle = _lopen(varPath, OF_READWRITE | OF_SHARE_DENY_NONE);
             CloseHandle(vHandle);
             if (vHandle == HFILE_ERROR)
                 return true;
@@ -154,15 +153,13 @@ namespace alriZo.ViewModel.Download
                     // 只为读入的资源包建立控件（本次运行中加入的资源包已有控件）
                     foreach (Class_FGResourcePack DResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.DResourcePackList)
                     {
-                        Class_FGResourcePack oResourcePack = DResourcePack;
-                        oResourcePack.StrResourcePack_IcoPath = DResourcePack.StrResourcePack_IcoPath;
-                        LoadResourcePackD(oResourcePack);
+                        DResourcePack.StrResourcePack_IcoPath = DResourcePack.StrResourcePack_IcoPath;
+                        LoadResourcePackD(DResourcePack);
                     }
                     foreach (Class_FGResourcePack FResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.FResourcePackList)
                     {
-                        Class_FGResourcePack oResourcePack = FResourcePack;
-                        oResourcePack.StrResourcePack_IcoPath = FResourcePack.StrResourcePack_IcoPath;
-                        LoadResourcePackF(oResourcePack);
+                        FResourcePack.StrResourcePack_IcoPath = FResourcePack.StrResourcePack_IcoPath;
+                        LoadResourcePackF(FResourcePack);
                     }
                 }
             }
@@ -516,8 +513,8 @@ namespace alriZo.ViewModel.Download
                             if (!File.Exists(varSFilePath + ".alrizo"))
                             {
                                 string strPassword = Class_User.UserKey;
-                                string strSourceFilePath = varSFilePath + ".alrizo";
-                                EncrytionFile.EncryptFile(varSFilePath, strSourceFilePath, strPassword);
+                                string strEncryptedFilePath = varSFilePath + ".alrizo";
+                                EncrytionFile.EncryptFile(varSFilePath, strEncryptedFilePath, strPassword);
                                 break;
                             }
                         }
@@ -530,10 +527,10 @@ namespace alriZo.ViewModel.Download
                     varODownLoadSourceData_Resource.ProductDownLoadInfoData.IResourceNum = varODownLoadSourceData_Resource.ProductDownLoadInfoData.IResourceNum + variNum;
                     varODownLoadSourceData_Resource.ProductDownLoadInfoData.IResourceSum = varODownLoadSourceData_Resource.ProductDownLoadInfoData.IResourceSum + variNum;
 
-                    var sListResource = from DownLoadIcoSouceData in varODownLoadSourceData_Resource.ProductData.ProductDetail where (DownLoadIcoSouceData.DatStoreAdd == varSFilePath && DownLoadIcoSouceData.DetID == Convert.ToInt32(varSDetId)) select DownLoadIcoSouceData;
-                    foreach (Pro_Detail DownLoadIcoSouceData in sListResource)
+                    var sListResource = from Detail in varODownLoadSourceData_Resource.ProductData.ProductDetail where (Detail.DatStoreAdd == varSFilePath && Detail.DetID == Convert.ToInt32(varSDetId)) select Detail;
+                    foreach (Pro_Detail Detail in sListResource)
                     {
-                        varODownLoadSourceData_Resource.ProductData.ProductDetail.Remove(DownLoadIcoSouceData);
+                        varODownLoadSourceData_Resource.ProductData.ProductDetail.Remove(Detail);
                         break;
                     }
                 }
@@ -1094,13 +1091,13 @@ namespace alriZo.ViewModel.Download
             return true;
         }
 
-        public static bool ExistsResourcePackIsFinish(string varStrResourcePackId, string varStrResourcePackVersion, ref bool SpecialIsDownLoad)
+        public static bool ExistsResourcePackIsFinish(string varStrResourcePackId, string varStrResourcePackVersion, ref bool varBIsFinish)
         {
             try
             {
                 var sBGResourcePack = from BGResourcePack in Class_BGDLManageObject.MBGResourcePackList where (BGResourcePack.StrResourcePack_Id == varStrResourcePackId && BGResourcePack.StrResourcePack_Version == varStrResourcePackVersion && BGResourcePack.BResourcePackFinish_Status == true) select BGResourcePack;
                 if (sBGResourcePack.Count() > 0)
-                    SpecialIsDownLoad = true;
+                    varBIsFinish = true;
             }
             catch (Exception error)
             {
