@@ -303,7 +303,7 @@ namespace alriZo.ViewModel.Download
                 {
                     for (int ip = 0; ip < varODownLoadSourceData_Resource.ProductData.ProductLevel.Count(); ip++)
                     {
-                        string strPath = strpath;
+                        string strLevelPath = strpath;
                         string strDirectoryPath = "";
                         // Collects the level's own name and its ancestor names as
                         // "level,parent,...,". An empty result means the level's id was not found,
@@ -317,24 +317,24 @@ namespace alriZo.ViewModel.Download
                             for (int i = sArray.Length - 1; i >= 0; i--)
                             {
                                 if (sArray[i].Length > 0)
-                                    if (!alriZo.Base.BaseIO.CreateDirectory(sArray[i], strPath, ref strPath))
+                                    if (!alriZo.Base.BaseIO.CreateDirectory(sArray[i], strLevelPath, ref strLevelPath))
                                         return false;
                             }
                         }
                         else
                         {
-                            if (!alriZo.Base.BaseIO.CreateDirectory(varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LevelName.Trim(), strPath, ref strPath))
+                            if (!alriZo.Base.BaseIO.CreateDirectory(varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LevelName.Trim(), strLevelPath, ref strLevelPath))
                                 return false;
                         }
-                        if (!IsUnderDirectory(strBasePath, strPath))
+                        if (!IsUnderDirectory(strBasePath, strLevelPath))
                             return false;
                         //记录当前级目录和上一级目录的标志
-                        if (!this.AddTemporaryPathFlag(ref OBGResourcePackLevelPath, varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LevelID, strPath))
+                        if (!this.AddTemporaryPathFlag(ref OBGResourcePackLevelPath, varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LevelID, strLevelPath))
                             return false;
 
                         if (varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().Length > 0)
                         {
-                            string strICOString = strPath + "\\" + varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().Substring(varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().LastIndexOf('/') + 1
+                            string strICOString = strLevelPath + "\\" + varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().Substring(varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().LastIndexOf('/') + 1
                                                 , varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().Length - (varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim().LastIndexOf('/') + 1));
                             if (strICOString.Length > 0)
                             {
@@ -343,7 +343,7 @@ namespace alriZo.ViewModel.Download
                                 if (!File.Exists(strICOString))
                                     if (!AddIcoDownLoadData(varODownLoadSourceData_Resource.LResourcePackId.ToString(), false, StrRootUrl + varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation.Trim(), strICOString))
                                         return false;  //***ico文件 文件目录,是否是头显示，资源包ID，终端URL,本机本地地址
-                                varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation = strICOString.ToString();
+                                varODownLoadSourceData_Resource.ProductData.ProductLevel[ip].LPicSaveLocation = strICOString;
                             }
                         }
                     }
@@ -364,8 +364,7 @@ namespace alriZo.ViewModel.Download
                                 .Substring(varODownLoadSourceData_Resource.ProductData.ProductDetail[i].DatStoreAdd.Trim().LastIndexOf('/') + 1
                                 , varODownLoadSourceData_Resource.ProductData.ProductDetail[i].DatStoreAdd.Trim().Length - varODownLoadSourceData_Resource.ProductData.ProductDetail[i].DatStoreAdd.Trim().LastIndexOf('/') - 1);
                     string strDownLoadResource_Url_SourceUrl = StrRootUrl + varODownLoadSourceData_Resource.ProductData.ProductDetail[i].DatStoreAdd.Trim(); //服务器地址
-                    string stePath = "";
-                    stePath = this.FindTemporaryPathFlag(OBGResourcePackLevelPath, varODownLoadSourceData_Resource.ProductData.ProductDetail[i].ProLevelID);
+                    string stePath = this.FindTemporaryPathFlag(OBGResourcePackLevelPath, varODownLoadSourceData_Resource.ProductData.ProductDetail[i].ProLevelID);
                     // Files whose level was not found go in the edition folder of the pack.
                     if (stePath == "") stePath = strpath; //级别为NULL的情况就存放在资源包的根目录下
                     string strDownLoadResource_Url_CauseUrl = stePath + "\\" + strTempString_FileName; //本地地址
@@ -520,17 +519,16 @@ namespace alriZo.ViewModel.Download
         /// 查询每一级的上一级目录的标志
         /// </summary>
         /// <param name="varOBGResourcePackLevelPath">参数</param>
-        /// <param name="varIsteProLeverlID">用于查询的ID</param>
+        /// <param name="varIProLevelID">用于查询的ID</param>
         /// <returns></returns>
-        private string FindTemporaryPathFlag(List<alriZo.Model.FilesInfo.Class_BGResourcePackLevelPath> varOBGResourcePackLevelPath, int varIsteProLeverlID)
+        private string FindTemporaryPathFlag(List<alriZo.Model.FilesInfo.Class_BGResourcePackLevelPath> varOBGResourcePackLevelPath, int varIProLevelID)
         {
-            string string_DownLonadLevelPath;
-            string_DownLonadLevelPath = "";
+            string string_DownLonadLevelPath = "";
             try
             {
                 IEnumerable<alriZo.Model.FilesInfo.Class_BGResourcePackLevelPath> objDownLonadLevelPath
                     = from DownLonadLevelPath in varOBGResourcePackLevelPath
-                      where DownLonadLevelPath.LHigherLevelId == varIsteProLeverlID
+                      where DownLonadLevelPath.LHigherLevelId == varIProLevelID
                       select DownLonadLevelPath;
                 // Only the first match is used when several levels share an id. An empty result
                 // means the level was not found.
