@@ -40,9 +40,9 @@ namespace alriZo.ViewModel.Download
             // returned; callers read that field for the reason.
             try
             {
-                // L1 gathers the first common-resource ID of each queued product. Find returns 0
-                // when nothing matches, so with positive IDs each one is added only once.
-                List<long> L1 = new List<long>();
+                // listCommonProductID gathers the first common-resource ID of each queued product.
+                // Find returns 0 when nothing matches, so with positive IDs each one is added only once.
+                List<long> listCommonProductID = new List<long>();
                 //	1. 搜索已存在的资源,不存在的添加到Listright
                 LListNotHaveProductID.Clear();  // 只留本次的ID，不把上次调用的ID再发给服务
                 if (!IsDownLoadResouce(varLProductIDs, ref LListNotHaveProductID, ref varLListHaveProductID))
@@ -81,26 +81,26 @@ namespace alriZo.ViewModel.Download
 
                         if (list[i].ProductData.ProCommonID.Count() > 0)
                         {
-                            if (L1.Find(item => item == list[i].ProductData.ProCommonID[0].ProID) <= 0)
-                                L1.Add(list[i].ProductData.ProCommonID[0].ProID);
+                            if (listCommonProductID.Find(item => item == list[i].ProductData.ProCommonID[0].ProID) <= 0)
+                                listCommonProductID.Add(list[i].ProductData.ProCommonID[0].ProID);
                         }
                         //Add Current Product to Succeed List
                         varLListSucceedProductID.Add(list[i].ProductData.ProductInfo.ProductID);
                     }
                     // Common resources go through the same download path (varBUpdate false), and
                     // their result lists are discarded.
-                    if (L1.Count() > 0)
+                    if (listCommonProductID.Count() > 0)
                     {
                         List<Int64> L2 = new List<Int64>();
                         List<Int64> L3 = new List<Int64>();
-                        if (!AddDownLoadPublicResourceTask(L1, ref L2, ref L3, false))
+                        if (!AddDownLoadPublicResourceTask(listCommonProductID, ref L2, ref L3, false))
                             return false;
                     }
                     Class_BGDLManageObject.OBGDLCreateCauseDirectory.WorkingStart();
                 }
 
                 //Confirm the Resource Has been Download completely
-                List<Int64> L = new List<Int64>();
+                List<Int64> listUnfinishedProductID = new List<Int64>();
                 // A locally present product counts as succeeded only when its pack is recorded as
                 // finished. varLListHaveProductID is replaced by the unfinished ones, e.g. have
                 // [5,7] with 5 finished gives succeed +5 and have [7].
@@ -112,10 +112,10 @@ namespace alriZo.ViewModel.Download
                     if (Bcontains)
                         varLListSucceedProductID.Add(ls);
                     else
-                        L.Add(ls);
+                        listUnfinishedProductID.Add(ls);
                 }
                 varLListHaveProductID.Clear();
-                varLListHaveProductID = L;
+                varLListHaveProductID = listUnfinishedProductID;
 
             }
             catch (Exception e)
@@ -136,7 +136,7 @@ namespace alriZo.ViewModel.Download
             // returned is then checked by its ID and Edition.
             try
             {
-                List<long> L1 = new List<long>();
+                List<long> listCommonProductID = new List<long>();
                 DataSet dataset = new DataSet();
                 bool checkreturn = false;
 
@@ -175,18 +175,18 @@ namespace alriZo.ViewModel.Download
 
                         if (list[i].ProductData.ProCommonID.Count() > 0)
                         {
-                            if (L1.Find(item => item == list[i].ProductData.ProCommonID[0].ProID) <= 0)
-                                L1.Add(list[i].ProductData.ProCommonID[0].ProID);
+                            if (listCommonProductID.Find(item => item == list[i].ProductData.ProCommonID[0].ProID) <= 0)
+                                listCommonProductID.Add(list[i].ProductData.ProCommonID[0].ProID);
                         }
                         //Add Current Product to Succeed List
                         varLListSucceedProductID.Add(list[i].ProductData.ProductInfo.ProductID);
                     }
                 }
-                if (L1.Count() > 0)
+                if (listCommonProductID.Count() > 0)
                 {
                     List<Int64> L2 = new List<Int64>();
                     List<Int64> L3 = new List<Int64>();
-                    if (!AddDownLoadPublicResourceTask(L1, ref L2, ref L3, false))
+                    if (!AddDownLoadPublicResourceTask(listCommonProductID, ref L2, ref L3, false))
                         return false;
                 }
                 // Here the directory worker starts even when nothing was queued.
@@ -256,7 +256,7 @@ namespace alriZo.ViewModel.Download
         /// Drops IDs already queued as packs, then sends the rest to the update or download task
         /// chosen by varBUpdate.
         /// </summary>
-        private bool AddDownLoadPublicResourceTask(List<Int64> varListProductID, ref List<Int64> varLListNotHaveProductID, ref List<long> varLListHaveProductID, bool varBUpdate)
+        private bool AddDownLoadPublicResourceTask(List<Int64> varListProductID, ref List<Int64> varLListSucceedProductID, ref List<long> varLListHaveProductID, bool varBUpdate)
         {
             try
             {
@@ -272,9 +272,9 @@ namespace alriZo.ViewModel.Download
                 if (varListProductID.Count() > 0)
                 {
                     if (varBUpdate)
-                        this.AddUpdateResourceTask(varListProductID.ToArray(), ref varLListNotHaveProductID, ref varLListHaveProductID);
+                        this.AddUpdateResourceTask(varListProductID.ToArray(), ref varLListSucceedProductID, ref varLListHaveProductID);
                     else
-                        this.AddDownLoadResourceTask(varListProductID.ToArray(), ref varLListNotHaveProductID, ref varLListHaveProductID);
+                        this.AddDownLoadResourceTask(varListProductID.ToArray(), ref varLListSucceedProductID, ref varLListHaveProductID);
                 }
             }
             catch
@@ -288,15 +288,15 @@ namespace alriZo.ViewModel.Download
         {
             try
             {
-                Class_BGResourcePackSourceData DSD = new Class_BGResourcePackSourceData();
-                DSD.LResourcePackId = varOResource.ProductData.ProductInfo.ProductID;
-                DSD.ProductNode = varOResource.ProductNode;
-                DSD.ProductData = varOResource.ProductData;
+                Class_BGResourcePackSourceData oSourceData = new Class_BGResourcePackSourceData();
+                oSourceData.LResourcePackId = varOResource.ProductData.ProductInfo.ProductID;
+                oSourceData.ProductNode = varOResource.ProductNode;
+                oSourceData.ProductData = varOResource.ProductData;
                 // The add is made under a lock on the list itself, so other code touching this
                 // list must lock the same object.
                 lock (Class_BGDLManageObject.ListBGResourcePackSourceData)
                 {
-                    Class_BGDLManageObject.ListBGResourcePackSourceData.Add(DSD);
+                    Class_BGDLManageObject.ListBGResourcePackSourceData.Add(oSourceData);
                 }
             }
             catch
