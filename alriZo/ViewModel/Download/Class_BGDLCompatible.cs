@@ -38,7 +38,6 @@ namespace alriZo.ViewModel.Download
 		}
 		public bool ReadResourceId()
 		{
-			bool result;
 			try
 			{
 				if (File.Exists(Class_BGDLManageObject.StrDLRootPath + "ResourceRecord.dat"))
@@ -59,15 +58,12 @@ namespace alriZo.ViewModel.Download
 			catch (Exception exception)
 			{
 				Class_BGDLManageObject.StrLastException = exception.ToString();
-				result = false;
-				return result;
+				return false;
 			}
-			result = true;
-			return result;
+			return true;
 		}
 		public bool Transformation()
 		{
-			bool result;
 			try
 			{
 				foreach (Class_DownLoadRecord_Resource current in this.ListDownLoadRecord_Resource)
@@ -81,13 +77,12 @@ namespace alriZo.ViewModel.Download
 						_BGResourcePackDLRecord.StrResourcePackXmlPath = current.StrResourceXmlPath;
 						lock (Class_BGDLManageObject.ListBGResourcePackDLRecord)
 						{
-							bool flag = false;
-							if (!Class_BGDLManage.ExistsResourcePackId(current.LResourceId.ToString(), ref flag))
+							bool bExists = false;
+							if (!Class_BGDLManage.ExistsResourcePackId(current.LResourceId.ToString(), ref bExists))
 							{
-								result = false;
-								return result;
+								return false;
 							}
-							if (!flag)
+							if (!bExists)
 							{
 								Class_BGDLManageObject.ListBGResourcePackDLRecord.Add(_BGResourcePackDLRecord);
 							}
@@ -95,13 +90,13 @@ namespace alriZo.ViewModel.Download
 					}
 					else
 					{
-						List<long> list = new List<long>();
-						List<long> list2 = new List<long>();
+						List<long> listSucceedProductID = new List<long>();
+						List<long> listHaveProductID = new List<long>();
 						Class_BGDLResourcePack _BGDLResourcePack = new Class_BGDLResourcePack();
 						_BGDLResourcePack.AddDownLoadResourceTask(new long[]
 						{
 							current.LResourceId
-						}, ref list, ref list2);
+						}, ref listSucceedProductID, ref listHaveProductID);
 					}
 				}
 				foreach (Class_DownLoadResourceRecord current2 in this.ListDownLoadResourceRecord)
@@ -115,13 +110,12 @@ namespace alriZo.ViewModel.Download
 						_BGResourcePackDLRecord2.StrResourcePackXmlPath = current2.SResourceXmlPath;
 						lock (Class_BGDLManageObject.ListBGResourcePackDLRecord)
 						{
-							bool flag2 = false;
-							if (!Class_BGDLManage.ExistsResourcePackId(current2.LResourceId.ToString(), ref flag2))
+							bool bExists = false;
+							if (!Class_BGDLManage.ExistsResourcePackId(current2.LResourceId.ToString(), ref bExists))
 							{
-								result = false;
-								return result;
+								return false;
 							}
-							if (!flag2)
+							if (!bExists)
 							{
 								Class_BGDLManageObject.ListBGResourcePackDLRecord.Add(_BGResourcePackDLRecord2);
 							}
@@ -129,13 +123,13 @@ namespace alriZo.ViewModel.Download
 					}
 					else
 					{
-						List<long> list3 = new List<long>();
-						List<long> list4 = new List<long>();
+						List<long> listSucceedProductID = new List<long>();
+						List<long> listHaveProductID = new List<long>();
 						Class_BGDLResourcePack _BGDLResourcePack2 = new Class_BGDLResourcePack();
 						_BGDLResourcePack2.AddDownLoadResourceTask(new long[]
 						{
 							current2.LResourceId
-						}, ref list3, ref list4);
+						}, ref listSucceedProductID, ref listHaveProductID);
 					}
 				}
 				// 旧记录全部转换后才删除旧记录文件
@@ -143,15 +137,12 @@ namespace alriZo.ViewModel.Download
 			}
 			catch (Exception)
 			{
-				result = false;
-				return result;
+				return false;
 			}
-			result = true;
-			return result;
+			return true;
 		}
 		public bool CleanResourcePackData()
 		{
-			bool result;
 			try
 			{
 				if (File.Exists(Class_BGDLManageObject.StrDLRootPath + "ResourceRecord.xml"))
@@ -181,11 +172,9 @@ namespace alriZo.ViewModel.Download
 			}
 			catch
 			{
-				result = false;
-				return result;
+				return false;
 			}
-			result = true;
-			return result;
+			return true;
 		}
 	}
 }
