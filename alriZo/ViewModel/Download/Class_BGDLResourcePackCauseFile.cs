@@ -23,7 +23,7 @@ namespace alriZo.ViewModel.Download
 
         #region Fields
         Class_BGDLCountSpeed BGDLCountSpeed = new Class_BGDLCountSpeed();                // 下载速度计时器
-        double DLimitSpeed = 0;                                                          // 下载速度每秒跳动次数
+        double DLimitSpeed = 0;                                                          // 限速时每次读取的最短毫秒数
         System.Diagnostics.Stopwatch OSWLimitSpeed = new System.Diagnostics.Stopwatch(); // 限制下载速度计时器
 
         int ISleepTime = 0;                                                              // 睡眠时间
@@ -107,9 +107,9 @@ namespace alriZo.ViewModel.Download
                         var ResourceList = from DResourcePack in Class_BGDLManageObject.OFGResourcePackManage.ResourcePackList.DResourcePackList
                                            where DResourcePack.StrResourcePack_Id == Class_BGDLManageObject.MBGResourcePackList[i].StrResourcePack_Id
                                            where DResourcePack.StrResourcePack_Version == Class_BGDLManageObject.MBGResourcePackList[i].StrResourcePack_Version select DResourcePack;
-                        foreach (var DownloadIcons in ResourceList)
+                        foreach (var DResourcePackItem in ResourceList)
                         {
-                            DownloadIcons.BResourcePackDL_Status = false;
+                            DResourcePackItem.BResourcePackDL_Status = false;
                         }
                     }
                 }
@@ -123,8 +123,8 @@ namespace alriZo.ViewModel.Download
                     while (true)
                     {
                         var ResourceList = Class_BGDLManageObject.MBGResourcePackList[i].OBGResourcePackChild_List.BGResourceChildList.Where(
-                            DownLoadIcoSouceData =>
-                                DownLoadIcoSouceData.BDownLoading_Status);
+                            ResourceChild =>
+                                ResourceChild.BDownLoading_Status);
                         try
                         {
                             if (ResourceList.Count() == 0)
