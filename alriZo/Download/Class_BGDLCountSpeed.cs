@@ -70,10 +70,8 @@ namespace alriZo.Download
 
         void timer_Tick(object sender, EventArgs e)
         {
-            double sum_speed = 0;
             InitSpeed(interval);
-            sum_speed += Speed;
-            Class_BGDLManageObject.OBGDLSpeed.StrSpeed = Class_ConvertSpeed.GetAutoSizeString(sum_speed, 1);
+            Class_BGDLManageObject.OBGDLSpeed.StrSpeed = Class_ConvertSpeed.GetAutoSizeString(Speed, 1);
         }
 
         #region 辅助方法
