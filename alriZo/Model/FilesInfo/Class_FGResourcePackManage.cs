@@ -111,9 +111,9 @@ namespace alriZo.Model.FilesInfo
                     new Action(delegate
                     {
                         IEnumerable<Class_FGResourcePack> varTResult =
-                            (from DResourcePackList in ResourcePackList.FResourcePackList
-                             where DResourcePackList.StrResourcePack_Id == varStrResourcePackId
-                             select DResourcePackList);
+                            (from FResourcePack in ResourcePackList.FResourcePackList
+                             where FResourcePack.StrResourcePack_Id == varStrResourcePackId
+                             select FResourcePack);
                         foreach (Class_FGResourcePack currentOResourcePack in varTResult)
                         {
                             ResourcePackList.FResourcePackList.Remove(currentOResourcePack);
