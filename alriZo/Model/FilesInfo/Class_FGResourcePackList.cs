@@ -228,13 +228,13 @@ namespace alriZo.Model.FilesInfo
         /// </summary>
         public long IDownLoadResource_Num
         {
-            get { return iDownLoadResource_Num;; }
+            get { return iDownLoadResource_Num; }
             set
             {
                 iDownLoadResource_Num = value;
                 if (iDownLoadResource_Num > 0 && IDownLoadResource_Sum > 0)
                     if (iDownLoadResource_Num == IDownLoadResource_Sum)
-                        IDownLoadResource_Schedule = (int)(100);
+                        IDownLoadResource_Schedule = 100;
                     else
                         IDownLoadResource_Schedule = (int)((float)IDownLoadResource_Num / (float)IDownLoadResource_Sum * 100);
                 OnPropertyChanged("IDownLoadResource_Num");
